@@ -1,0 +1,650 @@
+using EasyPdfTakeoff.Core;
+using EasyPdfTakeoff.Core.Abstract;
+using EasyPdfTakeoff.Core.Enums;
+using EasyPdfTakeoff.Core.Interfaces;
+using EasyPdfTakeoff.Core.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Shapes;
+
+namespace EasyPdfTakeoff.Controls
+{
+    /// <summary>
+    /// Interaction logic for Perimenter.xaml
+    /// </summary>
+    public partial class Perimenter
+        : DrawItem
+        , ICalculable
+        , ICountable
+    {
+        private double dimension;
+        private int count = 1;
+        private double slopeAngle = 0;
+        private double multiple = 1;
+        private int groupCount = 1;
+        private double groupMultiple = 1;
+        private int pageCount = 1;
+        private double pageMultiple = 1;
+        private double rate = 0;
+        private double cost = 0;
+        private bool isSubDivide = false;
+
+        List<List<TextBox>> subDivideListTextBoxies = new List<List<TextBox>>();
+        List<List<Line>> subDivideListLines = new List<List<Line>>();
+
+        /// <summary>
+        /// конструктор
+        /// </summary>
+        public Perimenter()
+        {
+            InitializeComponent();
+
+            Points.Changed += OnPointsChanged;
+
+            //устанавливаем тип обьекта
+            DimensionType = DimensionType.perimetrScale;
+
+            Thickness = 5;
+            Opacity = 0.7;
+            OpacityBackground = ColorDrawItem.Opacity;
+            Poly.Opacity = ColorDrawItem.Opacity;
+            Poly.SnapsToDevicePixels = true;
+            Poly.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+        }
+        /// <summary>
+        /// метод при изменении состава точек
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void OnPointsChanged(object sender, EventArgs e)
+        {
+            //если обьект рисуется курсором, то при добавлении новой точки добавляем кнопку в виде синей точки
+            if ((DrawItemState == DrawItemState.Drawn) && (BorderPoints.Count < Points.Count))
+            {
+                Poly.Opacity = OpacityBackground;
+
+                AddBorderPoint(canvas);
+
+                //проверяем состав точек и отрисовываем текстбокс размера стороны
+                if (Points.Count > 1)
+                {
+                    AddSizeSideTextBox(canvas);
+                    SizeSides.Last().MouseRightButtonDown += Line_MouseRightButtonDown;
+                    SizeSides.Last().SetValue(Panel.ZIndexProperty, (int)DrawItemPriority.Medium);
+                }
+                
+                indexMovePoint = Points.Count - 1;
+            }
+
+            if (Points.Count > 0)
+            {
+                RenderBorderPoint();
+            }
+
+            //при наличии текст боксов обновляем их значения
+            if (SizeSides.Count > 0)
+            {
+                RenderTextBoxies();
+
+                if (DrawItemState == DrawItemState.Drawn || DrawItemState == DrawItemState.Edited)
+                {
+                    //переводим значения в нужные єдиниці
+                    Scaling();
+                }
+            }
+
+            SubDivideAction();
+
+        }
+        private double GetInchesPerSubDivide(Point startPoint, Point endPoint)
+        {
+            var real = PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint));
+
+            if (ScaleTool.CurrentScaleToolMetric != ScaleToolMetrics.inch)
+                real = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric, ScaleToolMetrics.inch, real);
+
+            if (real > 53)
+            {
+                var i = 1.0;
+                while (real / i > 53)
+                {
+                    i += 1;
+                }
+                return (real / i);
+            }
+            return 53;
+        }
+
+        public double Dimension
+        {
+            get { return dimension; }
+            set
+            {
+                dimension = value;
+
+                
+                OnPropertyChanged("Dimension");
+            }
+        }
+        public int Count
+        {
+            get { return count; }
+            set
+            {
+                count = value;
+
+                OnPropertyChanged("Count");
+
+                Scaling();
+            }
+        }
+        public double SlopeAngle
+        {
+            get { return slopeAngle; }
+            set
+            {
+                slopeAngle = value;
+
+                OnPropertyChanged("SlopeAngle");
+
+                Scaling();
+            }
+        }
+        public double Rate
+        {
+            get { return rate; }
+            set
+            {
+                rate = value;
+
+                OnPropertyChanged("Rate");
+
+                Scaling();
+            }
+        }
+        public double Cost
+        {
+            get { return cost; }
+            set
+            {
+                cost = value;
+
+                OnPropertyChanged("Cost");
+
+                Scaling();
+            }
+        }
+        public double Multiple
+        {
+            get { return multiple; }
+            set
+            {
+                multiple = value;
+
+                OnPropertyChanged("Multiple");
+
+                Scaling();
+            }
+        }
+        public int GroupCount
+        {
+            get { return groupCount; }
+            set
+            {
+                groupCount = value;
+
+                OnPropertyChanged("GroupCount");
+
+                Scaling();
+            }
+        }
+        public double GroupMultiple
+        {
+            get { return groupMultiple; }
+            set
+            {
+                groupMultiple = value;
+
+                OnPropertyChanged("GroupMultiple");
+
+                Scaling();
+            }
+        }
+        public int PageCount
+        {
+            get { return pageCount; }
+            set
+            {
+                pageCount = value;
+
+                OnPropertyChanged("PageCount");
+
+                Scaling();
+            }
+        }
+        public double PageMultiple
+        {
+            get { return pageMultiple; }
+            set
+            {
+                pageMultiple = value;
+
+                OnPropertyChanged("PageMultiple");
+
+                Scaling();
+            }
+        }
+        public bool IsSubDivide
+        {
+            get { return isSubDivide; }
+            set
+            {
+                isSubDivide = value;
+
+                SubDivideAction();
+
+                OnPropertyChanged("IsSubDivide");
+            }
+        }
+
+        private void SubDivideAction()
+        {
+            var length = Points.Count - 1 > 0 ? Points.Count - 1 : 0;
+            if (IsSubDivide)
+            {
+                //если линий разделения больше чем сторон то удаляем
+                if (subDivideListLines.Count > length)
+                {
+                    for (int ex = subDivideListLines.Count - 1; ex >= length; ex--)
+                    {
+                        subDivideListLines.Remove(subDivideListLines[ex]);
+                    }
+                }
+
+                //если текстбоксов размера больше чем сторон то удаляем
+                if (subDivideListTextBoxies.Count > length)
+                {
+                    for (int ex = subDivideListTextBoxies.Count - 1; ex >= length; ex--)
+                    {
+                        subDivideListTextBoxies.Remove(subDivideListTextBoxies[ex]);
+                    }
+                }
+
+                //если линий разделения меньше чем сторон то добавляем недостающие
+                if (subDivideListLines.Count < length)
+                {
+                    for (int ex = subDivideListLines.Count; ex < length; ex++)
+                    {
+                        subDivideListLines.Add(new List<Line>());
+                    }
+                }
+
+                //если текстбоксов размера меньше чем сторон то добавляем недостающие
+                if (subDivideListTextBoxies.Count < length)
+                {
+                    for (int ex = subDivideListTextBoxies.Count; ex < length; ex++)
+                    {
+                        subDivideListTextBoxies.Add(new List<TextBox>());
+                    }
+                }
+
+                for (int i = 0; i < length; i++)
+                {
+
+                    var sideReal = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[i], Points[i+1]));
+
+                    var realOnePart = GetInchesPerSubDivide(Points[i], Points[i + 1]);
+
+                    if (ScaleTool.CurrentScaleToolMetric != ScaleToolMetrics.inch)
+                    {
+                        //переводим в дюймы
+                        sideReal = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric, ScaleToolMetrics.inch, sideReal);
+                    }
+
+                    if (sideReal >= realOnePart)
+                    {
+                        RenderSubDivide(subDivideListTextBoxies[i], subDivideListLines[i], Points[i], Points[i + 1]);
+                    }
+                    if(sideReal < realOnePart && subDivideListTextBoxies.Count > 0 && subDivideListLines.Count > 0)
+                    {
+                        DelSubDivide(subDivideListTextBoxies[i], subDivideListLines[i]);
+                    }
+                }
+            }
+            else
+            {
+                if (subDivideListTextBoxies.Count > 0 && subDivideListLines.Count > 0)
+                {
+                    for (int i = 0; i < length; i++)
+                    {
+                        DelSubDivide(subDivideListTextBoxies[i], subDivideListLines[i]);
+                    }
+                }
+                
+            }
+        }
+        private void DelSubDivide(List<TextBox> subDivideTextBoxies, List<Line> subDivideLines)
+        {
+            for (int i = 0; i < subDivideTextBoxies.Count;)
+            {
+                canvas.Children.Remove(subDivideTextBoxies[i]);
+                subDivideTextBoxies.Remove(subDivideTextBoxies[i]);
+            }
+            for (int i = 0; i < subDivideLines.Count;)
+            {
+                canvas.Children.Remove(subDivideLines[i]);
+                subDivideLines.Remove(subDivideLines[i]);
+            }
+        }
+        private void RenderSubDivide(List<TextBox> subDivideTextBoxies, List<Line> subDivideLines, Point startPoint, Point endPoint)
+        {
+
+            //получаем длину отрезка
+            var lenght = Math.Round(PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint)), 2);
+
+            //получаем длину деления в дюймах
+            var realOnePart = GetInchesPerSubDivide(startPoint, endPoint);
+
+            //проверяем нужно ли добавить или удалить текстбокс(ы) и добавляем или удаляем
+            CheckDifferentLenght(subDivideTextBoxies, subDivideLines, startPoint, endPoint);
+
+            //определяем координаты начала отрезка
+            var pointX = startPoint.X;
+            var pointY = startPoint.Y;
+            //определяем растояния по x и по y
+            var segmentX = endPoint.X - startPoint.X;
+            var segmentY = endPoint.Y - startPoint.Y;
+
+            //получаем угол поворота текстбоксов
+            var angle = MathGeometry.GetAngle(startPoint, endPoint);
+            var rt = new System.Windows.Media.RotateTransform(angle, 0, 0);
+
+            var realLenghtOneTextbox = realOnePart;
+                       
+            if (ScaleTool.CurrentScaleToolMetric != ScaleToolMetrics.inch)
+            {
+                //переводим в текущую метрику до сотых
+                realLenghtOneTextbox = Math.Round(ScaleTool.ConvertMetrics(ScaleToolMetrics.inch, ScaleTool.CurrentScaleToolMetric, realLenghtOneTextbox), 2);
+            }
+
+            //определяем какая длина будет на один бокс от 0 до 1
+            var oneValue = 1.0 / subDivideTextBoxies.Count;
+
+            var lineLengthMinusCentimeter = 16;
+
+            //высчитываем ортогональ для отрезка у которого проставлен текст
+            //с помощью ортогонали будем рисовать короткие линии как в autocad
+            var ortX = startPoint.X - endPoint.X;
+            var ortY = startPoint.Y - endPoint.Y;
+            var ortLength = Math.Sqrt(ortX * ortX + ortY * ortY);
+
+            //нормируем ортоганаль
+            ortX /= ortLength;
+            ortY /= ortLength;
+
+            var derPoint = startPoint;
+
+            for (int i = 0; i < subDivideTextBoxies.Count; i++)
+            {
+                //высчитываем координату каждого текст бокса увеличивая значение коэффициента умножения
+                var value = oneValue * (i + 1);
+                Point p = new Point(pointX + value * segmentX, pointY + value * segmentY);
+
+                //проверка на наличие линий разделения, если он меньше чем размер боксов то все равно перерисовывает все линии
+                if (i < subDivideLines.Count)
+                {
+                    subDivideLines[i].X1 = p.X + (lineLengthMinusCentimeter / 2) * ortY;
+                    subDivideLines[i].Y1 = p.Y - (lineLengthMinusCentimeter / 2) * ortX;
+
+                    subDivideLines[i].X2 = p.X - (lineLengthMinusCentimeter / 2) * ortY;
+                    subDivideLines[i].Y2 = p.Y + (lineLengthMinusCentimeter / 2) * ortX;
+                }
+                //устанавливаем текстбоксы на полученные координаты
+                DrawItem.CanvasSetPoint(subDivideTextBoxies[i], new Point(derPoint.X, derPoint.Y + 10));
+
+                var lengthTextVariable = realLenghtOneTextbox;
+
+                
+                subDivideTextBoxies[i].Text = Math.Round(lengthTextVariable, 2).ToString();
+
+                //передаем угол в текст бокс для того чтобы он встал на отрезок под нужным углом
+                subDivideTextBoxies[i].RenderTransform = rt;
+
+                derPoint = p;
+
+                //последний текстбокс высчитывается по остатку
+                subDivideTextBoxies.Last().Text = Math.Round((lenght - (realLenghtOneTextbox * (subDivideTextBoxies.Count - 1))), 2).ToString();
+            }
+        }
+        private void CheckDifferentLenght(List<TextBox> subDivideTextBoxies, List<Line> subDivideLines, Point startPoint, Point endPoint)
+        {
+            //длина всего сегмента
+            var length = PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint));
+
+            //получаем длину деления в дюймах
+            var realOnePart = GetInchesPerSubDivide(startPoint, endPoint);
+
+            if (ScaleTool.CurrentScaleToolMetric != ScaleToolMetrics.inch)
+            { //переводим в дюймы
+                length = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric, ScaleToolMetrics.inch, length);
+            }
+
+            //округляем вверх для того чтоб правильно разделить текстбоксы
+            var different = (int)(length / realOnePart);
+
+            different = different < 2 ? 0 : different;
+
+            //добавляем текстбоксы с размерами, если не хватает для режима разбиения
+            if (different > subDivideTextBoxies.Count)
+            {
+                for (int i = subDivideTextBoxies.Count; i < different; i++)
+                {
+                    subDivideTextBoxies.Add(GetDefaultTextBoxSide());
+                    subDivideTextBoxies[i].BorderThickness = new Thickness(0);
+                    subDivideTextBoxies[i].Background = new SolidColorBrush(Colors.Transparent);
+                    canvas.Children.Add(subDivideTextBoxies[i]);
+                }
+            }
+            //удаляем текстбоксы с размерами, если не хватает для режима разбиения
+            if (different < subDivideTextBoxies.Count)
+            {
+                for (int i = different; i < subDivideTextBoxies.Count;)
+                {
+                    canvas.Children.Remove(subDivideTextBoxies[i]);
+                    subDivideTextBoxies.Remove(subDivideTextBoxies[i]);
+                }
+            }
+
+            different = different > 0 ? different -= 1 : 1;
+
+            if (different > subDivideLines.Count)//если линий разделения меньше чем текстбоксов то добавляем недостающие
+            {
+                for (int i = subDivideLines.Count; i < different; i++)
+                {
+                    subDivideLines.Add(new Line()
+                    {
+                        Stroke = ColorDrawItem,
+                        StrokeThickness = 3
+                    });
+                    canvas.Children.Add(subDivideLines[i]);
+                }
+            }
+            if (different < subDivideLines.Count)
+            {
+                for (int i = different; i < subDivideLines.Count;)
+                {
+                    canvas.Children.Remove(subDivideLines[i]);
+                    subDivideLines.Remove(subDivideLines[i]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// метод получения границ обьекта
+        /// </summary>
+        /// <returns></returns>
+        public override Geometry GetGeometry() => Poly.RenderedGeometry;
+
+        /// <summary>
+        /// метод масштабирования
+        /// </summary>
+        public void Scaling()
+        {
+            //количество сторон не считая отрезка замыкания
+            var sizeSideCount = 1;
+
+            //производим расчет периметра обьекта
+            Dimension = 0;
+            foreach (var side in SizeSides)
+            {
+                var lenght = 0.0;
+                //если текущая сторона последняя
+                if (sizeSideCount >= Points.Count)
+                {
+                    //производим расчет по точкам замыкающей
+                    lenght = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[0], Points[--sizeSideCount]));
+                    side.Text = $"{lenght} {ScaleTool.GetCurrentScaleSymbol(false)}";
+                    Dimension += lenght;
+
+                    break;
+                }
+
+                //посчитываем длину отрезка(текущей стороны)
+                //вычисляем длины со значениями других единиц измерения
+                lenght = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[sizeSideCount - 1], Points[sizeSideCount]));
+                side.Text = $"{lenght} {ScaleTool.GetCurrentScaleSymbol(false)}";
+                //суммируем длины отрезков
+                Dimension += lenght;
+                //увеличиваем счетчик отрассчетанных сторон
+                sizeSideCount++;
+            }
+
+            double b = Dimension;
+            Dimension = b / Math.Cos(SlopeAngle / (180 / Math.PI));
+            Dimension *= Multiple;
+            Dimension *= Count;
+            Dimension *= GroupCount;
+            Dimension *= GroupMultiple;
+            Dimension *= PageCount;
+            Dimension *= PageMultiple;
+            Dimension = Math.Round(Dimension, 2);
+
+        }
+        /// <summary>
+        /// метод проверки попадает ли указатель мыши в обьект
+        /// </summary>
+        /// <param name="currentMousePosition"></param>
+        /// <returns></returns>
+        public override bool FillContains(System.Windows.Point currentMousePosition)
+        {
+            var pen = new System.Windows.Media.Pen()
+            {
+                Thickness = Poly.StrokeThickness,
+            };
+            return Poly.RenderedGeometry.StrokeContains(pen, currentMousePosition);
+        }
+        /// <summary>
+        /// возврат на 1 точку назад
+        /// </summary>
+        /// <param name="currentMousePosition"></param>
+        public override bool UndoAction(System.Windows.Point currentMousePosition)
+        {
+            var nIndex = indexMovePoint;
+            indexMovePoint--;
+
+            canvas.Children.Remove(BorderPoints[nIndex]);
+            BorderPoints.RemoveAt(nIndex);
+
+            canvas.Children.Remove(SizeSides[nIndex - 1]);
+            SizeSides.RemoveAt(nIndex - 1);
+
+            Points.RemoveAt(nIndex);
+
+            if (indexMovePoint > 0)
+            {
+                Points[indexMovePoint] = currentMousePosition;
+                return false;
+            }
+            return true;
+        }
+        /// <summary>
+        /// метод рисования обьекта с помощью курсора
+        /// </summary>
+        /// <param name="currentMousePosition">позиция курсора</param>
+        public override void Drawing(System.Windows.Point currentMousePosition)
+        {
+            if (Points.Count == 0) //если всего одна точка
+            {
+                //добавляем точку
+                Points.Add(currentMousePosition);
+
+                //и сразу дублируем её для формирования дополнительной точки
+                Points.Add(currentMousePosition);
+            }
+            else
+            {
+                Points.Add(currentMousePosition);
+            }
+        }
+        /// <summary>
+        /// метод передвижения обьекта по canvas
+        /// </summary>
+        /// <param name="offsetX"></param>
+        /// <param name="offsetY"></param>
+        public override void MoveDrawObject(double offsetX, double offsetY)
+        {
+            if (DrawItemState == DrawItemState.Selected)
+            {
+                for (int i = 0; i < Points.Count; i++)
+                {
+                    MovePoint(i, offsetX, offsetY);
+                }
+            }
+        }
+        /// <summary>
+        /// передвижение точки обьекта
+        /// </summary>
+        /// <param name="indexPoint"></param>
+        /// <param name="offsetX"></param>
+        /// <param name="offsetY"></param>
+        public override void MovePoint(int indexPoint, double offsetX, double offsetY) => Points[indexPoint] = new Point(Points[indexPoint].X + offsetX, Points[indexPoint].Y + offsetY);
+        /// <summary>
+        /// передвижение точки обьекта
+        /// </summary>
+        /// <param name="offsetX"></param>
+        /// <param name="offsetY"></param>
+        public override void MovePoint(double offsetX, double offsetY)
+        {
+            if (indexMovePoint < Points.Count) Points[indexMovePoint] = new Point(Points[indexMovePoint].X + offsetX, Points[indexMovePoint].Y + offsetY);
+        }
+        /// <summary>
+        /// метод клона обьекта
+        /// </summary>
+        /// <returns></returns>
+        public override DrawItem Clone()
+        {
+            var drawObject = new Perimenter
+            {
+                NameDrawItem = NameDrawItem,
+                ColorDrawItem = ColorDrawItem,
+                Comment = Comment,
+                Thickness = Thickness,
+                IsSubDivide = IsSubDivide,
+                Count = Count,              
+                Multiple = Multiple,              
+            };
+
+            return drawObject;
+        }
+
+        private void Line_MouseRightButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            DrawItemState = DrawItemState.Completed;
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace EasyPdfTakeoff.Models
+{
+    public delegate void ApplyToAllPagesHandler(double scaleValue);
+}

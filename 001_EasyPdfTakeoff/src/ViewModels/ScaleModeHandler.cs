@@ -1,0 +1,4 @@
+namespace EasyPdfTakeoff.ViewModels
+{
+    public delegate void ScaleModeHandler();
+}
