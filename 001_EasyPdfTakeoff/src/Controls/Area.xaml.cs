@@ -1,7 +1,6 @@
 using EasyPdfTakeoff.Core.Abstract;
 using EasyPdfTakeoff.Core.Enums;
 using EasyPdfTakeoff.Core.Interfaces;
-using EasyPdfTakeoff.Core.StaticProperties;
 using EasyPdfTakeoff.Core.Utilities;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using EasyPdfTakeoff.Core.Abstract;
 using EasyPdfTakeoff.Core.Entities;
 using EasyPdfTakeoff.Core.Enums;
-using EasyPdfTakeoff.Core.Extensions;
 using EasyPdfTakeoff.Core.Interfaces;
 using System;
 using System.Collections.Generic;

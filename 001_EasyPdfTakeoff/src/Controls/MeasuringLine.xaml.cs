@@ -206,7 +206,7 @@ namespace EasyPdfTakeoff.Controls
         /// <returns></returns>
         public override DrawItem Clone()
         {
-            var drawObject = new Ruler
+            var drawObject = new MeasuringLine
             {
                 NameDrawItem = NameDrawItem,
                 ColorDrawItem = ColorDrawItem,

@@ -35,7 +35,7 @@ namespace EasyPdfTakeoff.Controls
         private bool isSubDivide = false;
 
         List<List<TextBox>> subDivideListTextBoxies = new List<List<TextBox>>();
-        List<List<Line>> subDivideListLines = new List<List<Line>>();
+        List<List<System.Windows.Shapes.Line>> subDivideListLines = new List<List<System.Windows.Shapes.Line>>();
 
         /// <summary>
         /// конструктор
@@ -280,7 +280,7 @@ namespace EasyPdfTakeoff.Controls
                 {
                     for (int ex = subDivideListLines.Count; ex < length; ex++)
                     {
-                        subDivideListLines.Add(new List<Line>());
+                        subDivideListLines.Add(new List<System.Windows.Shapes.Line>());
                     }
                 }
 
@@ -328,7 +328,7 @@ namespace EasyPdfTakeoff.Controls
                 
             }
         }
-        private void DelSubDivide(List<TextBox> subDivideTextBoxies, List<Line> subDivideLines)
+        private void DelSubDivide(List<TextBox> subDivideTextBoxies, List<System.Windows.Shapes.Line> subDivideLines)
         {
             for (int i = 0; i < subDivideTextBoxies.Count;)
             {
@@ -341,7 +341,7 @@ namespace EasyPdfTakeoff.Controls
                 subDivideLines.Remove(subDivideLines[i]);
             }
         }
-        private void RenderSubDivide(List<TextBox> subDivideTextBoxies, List<Line> subDivideLines, Point startPoint, Point endPoint)
+        private void RenderSubDivide(List<TextBox> subDivideTextBoxies, List<System.Windows.Shapes.Line> subDivideLines, Point startPoint, Point endPoint)
         {
 
             //получаем длину отрезка
@@ -421,7 +421,7 @@ namespace EasyPdfTakeoff.Controls
                 subDivideTextBoxies.Last().Text = Math.Round((lenght - (realLenghtOneTextbox * (subDivideTextBoxies.Count - 1))), 2).ToString();
             }
         }
-        private void CheckDifferentLenght(List<TextBox> subDivideTextBoxies, List<Line> subDivideLines, Point startPoint, Point endPoint)
+        private void CheckDifferentLenght(List<TextBox> subDivideTextBoxies, List<System.Windows.Shapes.Line> subDivideLines, Point startPoint, Point endPoint)
         {
             //длина всего сегмента
             var length = PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint));
@@ -466,7 +466,7 @@ namespace EasyPdfTakeoff.Controls
             {
                 for (int i = subDivideLines.Count; i < different; i++)
                 {
-                    subDivideLines.Add(new Line()
+                    subDivideLines.Add(new System.Windows.Shapes.Line()
                     {
                         Stroke = ColorDrawItem,
                         StrokeThickness = 3

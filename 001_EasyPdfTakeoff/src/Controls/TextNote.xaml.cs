@@ -39,7 +39,7 @@ namespace EasyPdfTakeoff.Controls
 
         private string text = "1";
 
-        private double textSize;
+        private double textSize = 50;
 
         private int currentMinIndex;
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -21,6 +22,22 @@ namespace EasyPdfTakeoff.Data
         // Инициализация объекта
         private SQLiteConnection connection;
 
+        // Создание таблиц файла проекта, если их нет
+        private readonly string createTablesCommandText =
+            "CREATE TABLE IF NOT EXISTS Project (GuidProject TEXT, Name TEXT, ContactName TEXT, ContactInfo TEXT, Description TEXT, Comment TEXT, " +
+            "CreationDate TEXT, LastModified TEXT, IsGrayscaleModeEnabled TEXT, IsAskGrayscaleModeEnabled TEXT, PathFolder TEXT);" +
+            "CREATE TABLE IF NOT EXISTS Plans (PlanGuid TEXT, PlanName TEXT, OriginalImage BLOB, PreviewImage BLOB, Comment TEXT, CurrentScaleToolMetric INTEGER, " +
+            "ScaleValue REAL, PageMultiple REAL, PageCount INTEGER, IsScaleSet TEXT, IsOpened TEXT, IsSelected TEXT, pageNumber INTEGER, pageWidth REAL, " +
+            "pageHeight REAL, AnnotationJson TEXT, PDFdoc BLOB);" +
+            "CREATE TABLE IF NOT EXISTS Layers (GuidLayer TEXT, Name TEXT);" +
+            "CREATE TABLE IF NOT EXISTS Bookmarks (BookmarkGuid TEXT, BookmarkName TEXT, BookmarkImage BLOB);" +
+            "CREATE TABLE IF NOT EXISTS Groups (GuidGroup TEXT, Name TEXT, IsVisible TEXT, IsFixed TEXT, GuidLayer TEXT);" +
+            "CREATE TABLE IF NOT EXISTS DrawItems (GuidDrawItem TEXT, NameDrawItem TEXT, ColorDrawItem TEXT, Comment TEXT, Points TEXT, TypeObject TEXT, " +
+            "Thickness REAL, Opacity REAL, TextSize REAL, TextNote TEXT, Count INTEGER, SlopeAngle REAL, Multiple REAL, GroupMultiple REAL, GroupCount INTEGER, " +
+            "PageMultiple REAL, PageCount INTEGER, Rate REAL, Cost REAL, IsVisible TEXT, IsFixed TEXT, IsDefault TEXT, GuidPlan TEXT, GuidGroup TEXT, ItemData TEXT);" +
+            "CREATE TABLE IF NOT EXISTS Annotations (GuidDrawItem TEXT, NameDrawItem TEXT, ColorDrawItem TEXT, Points TEXT, TypeObject TEXT, TextSize REAL, " +
+            "Opacity REAL, Thickness REAL, TextNote TEXT, IsDefault TEXT, GuidPlan TEXT, GuidGroup TEXT, ItemData TEXT);";
+
         // SQL-команды для различных таблиц
         private readonly string insertProjectCommandText =
             "INSERT INTO 'Project' VALUES (@guidProject, @name, @contactName, @contactInfo, @description, @commment, @creationDate, @lastModified, @isGrayscaleModeEnabled, @isAskGrayscaleModeEnabled, @pathFolder);";
@@ -41,6 +58,12 @@ namespace EasyPdfTakeoff.Data
         private readonly string insertDrawItemsCommandText =
             "INSERT INTO DrawItems VALUES (@guidDrawItem, @nameDrawItem, @colorDrawItem, @comment, @points, @typeObject, @thickness, @opacity, @TextSize, " +
             "@TextNote, @count, @slopeAngle, @multiple, @groupmultiple, @groupcount,  @pagemultiple, @pagecount, @rate, @cost, @isVisible, @isFixed, @isDefault, @guidPlan, @guidGroup,@ItemData);";
+
+        private readonly string insertTemplateGroupCommandText =
+            "INSERT INTO TemplateGroup VALUES (@guidGroup, @groupName, @groupDescription);";
+
+        private readonly string insertTemplateItemCommandText =
+            "INSERT INTO TemplateItem VALUES (@guidDrawItem, @name, @color, @comment, @typeObject, @rate, @cost, @guidGroup);";
 
         private readonly string insertAnnotationCommandText =
             "INSERT INTO Annotations VALUES (@GuidDrawItem, @NameDrawItem, @ColorDrawItem, @points, @typeObject, @TextSize, @opacity, @thickness, @TextNote, @isDefault, @guidPlan, @guidGroup, @ItemData);";
@@ -71,6 +94,7 @@ namespace EasyPdfTakeoff.Data
             // Создаем соединение с базой данных SQLite
             connection = new SQLiteConnection("Data Source=" + project.PathFolder + "\\" + project.Name + " [V2.1].apdf;Version=3;");
             connection.Open();
+            new SQLiteCommand(createTablesCommandText, connection).ExecuteNonQuery();
 
             DeleteAllRecords();
             InsertProject(project);
@@ -92,6 +116,38 @@ namespace EasyPdfTakeoff.Data
             stopwatch.Stop();
 
             // Закрываем соединение с базой данных
+            connection.Close();
+            connection.Dispose();
+        }
+
+        // Сохраняет шаблоны в базу шаблонов (таблицы создаёт ProjectFileImporter.LoadTemplateFile)
+        public void SaveTemplates(string fileName, IEnumerable<TemplateGroup> templateGroups, IEnumerable<TemplateItem> templateItems)
+        {
+            connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
+            connection.Open();
+            new SQLiteCommand("DELETE FROM TemplateGroup", connection).ExecuteNonQuery();
+            new SQLiteCommand("DELETE FROM TemplateItem", connection).ExecuteNonQuery();
+            foreach (var group in templateGroups)
+            {
+                using var group_cmd = new SQLiteCommand(insertTemplateGroupCommandText, connection);
+                group_cmd.Parameters.AddWithValue("@guidGroup", group.GuidGroup);
+                group_cmd.Parameters.AddWithValue("@groupName", group.NameGroup);
+                group_cmd.Parameters.AddWithValue("@groupDescription", group.DescriptionGroup);
+                group_cmd.ExecuteNonQuery();
+            }
+            foreach (var item in templateItems)
+            {
+                using var item_cmd = new SQLiteCommand(insertTemplateItemCommandText, connection);
+                item_cmd.Parameters.AddWithValue("@guidDrawItem", item.GuidDrawItem);
+                item_cmd.Parameters.AddWithValue("@name", item.Name);
+                item_cmd.Parameters.AddWithValue("@color", item.Color);
+                item_cmd.Parameters.AddWithValue("@comment", item.Comment);
+                item_cmd.Parameters.AddWithValue("@typeObject", item.TypeObject);
+                item_cmd.Parameters.AddWithValue("@rate", item.Rate);
+                item_cmd.Parameters.AddWithValue("@cost", item.Cost);
+                item_cmd.Parameters.AddWithValue("@guidGroup", item.GuidGroup);
+                item_cmd.ExecuteNonQuery();
+            }
             connection.Close();
             connection.Dispose();
         }

@@ -28,8 +28,8 @@ namespace EasyPdfTakeoff.Data
         SQLiteConnection connection;
         Project currentProject;
         readonly string SelectProjectTableCommandText = "SELECT * FROM Project";
-        readonly string CreateTemplateGroupTableCommandText = "CREATE TABLE TemplateGroup (GuidGroup TEXT, GroupName TEXT, GroupDescription TEXT);";
-        readonly string CreateTemplateItemTableCommandText = "CREATE TABLE TemplateItem (GuidDrawItem TEXT, Name TEXT, Color TEXT, Comment TEXT, TypeObject TEXT, Rate REAL,Cost REAL, GuidGroup TEXT);";
+        readonly string CreateTemplateGroupTableCommandText = "CREATE TABLE IF NOT EXISTS TemplateGroup (GuidGroup TEXT, GroupName TEXT, GroupDescription TEXT);";
+        readonly string CreateTemplateItemTableCommandText = "CREATE TABLE IF NOT EXISTS TemplateItem (GuidDrawItem TEXT, Name TEXT, Color TEXT, Comment TEXT, TypeObject TEXT, Rate REAL,Cost REAL, GuidGroup TEXT);";
 
         public Project LoadProjectFile(string fileName)
         {
@@ -76,6 +76,23 @@ namespace EasyPdfTakeoff.Data
             connection.Close();
             connection.Dispose();
             return currentProject;
+        }
+
+        /// <summary>
+        /// Загружает группы шаблонов с их шаблонами из базы шаблонов (таблицы создаются, если их нет).
+        /// </summary>
+        public List<TemplateGroup> LoadTemplateFile(string fileName)
+        {
+            connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
+            connection.Open();
+            new SQLiteCommand(CreateTemplateGroupTableCommandText, connection).ExecuteNonQuery();
+            new SQLiteCommand(CreateTemplateItemTableCommandText, connection).ExecuteNonQuery();
+            List<TemplateGroup> templateGroups = LoadTemplateGroup();
+            List<TemplateItem> templateItems = LoadTemplateItem();
+            templateGroups.ForEach(g => g.TemplateItems = templateItems.Where(t => t.GuidGroup == g.GuidGroup).ToList());
+            connection.Close();
+            connection.Dispose();
+            return templateGroups;
         }
         public ObservableCollection<PageNavigationItem> LoadPlans()
         {

@@ -10,6 +10,6 @@ namespace EasyPdfTakeoff.DataModels
         {
         }
 
-        public ITable<Project> Project => GetTable<Project>();
+        public ITable<Project> Project => this.GetTable<Project>();
     }
 }

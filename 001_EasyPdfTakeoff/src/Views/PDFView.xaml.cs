@@ -1,15 +1,11 @@
-using EasyPdfTakeoff.Animations;
 using EasyPdfTakeoff.Controls;
-using EasyPdfTakeoff.Infrastructure.Database;
 using EasyPdfTakeoff.Models;
 using EasyPdfTakeoff.ViewModels;
-using EasyPdfTakeoff.Workers;
 using LinqToDB;
 using Newtonsoft.Json;
 using Patagames.Pdf.Net;
 using PdfSharp.Pdf.IO;
 using Syncfusion.Pdf;
-using Syncfusion.Pdf.Files;
 using Syncfusion.Pdf.Graphics;
 using Syncfusion.Pdf.Interactive;
 using Syncfusion.Pdf.Parsing;
@@ -467,13 +463,13 @@ namespace EasyPdfTakeoff.Views
         {
             if (Mode == "")
             {
-                TextEnterDialog getDescription = new TextEnterDialog();
+                TextInputDialog getDescription = new TextInputDialog();
                 if (getDescription.ShowDialog() == true)
                 {
                     Mode = "Screenshot";
                     IsSelectionActive = true;
                     Button_CreateBlock.IsEnabled = false;
-                    Description = getDescription.Textbox_Description.Text;
+                    Description = getDescription.GetTextboxValue();
                     MyCanvus.Visibility = Visibility.Visible;
                     Button_CreateScreenshot.Content = "Finish";
                 }
@@ -517,13 +513,13 @@ namespace EasyPdfTakeoff.Views
         {
             if (Mode == "")
             {
-                TextEnterDialog getDescription = new TextEnterDialog();
+                TextInputDialog getDescription = new TextInputDialog();
                 if (getDescription.ShowDialog() == true)
                 {
                     Mode = "Block";
                     IsSelectionActive = true;
                     Button_CreateScreenshot.IsEnabled = false;
-                    Description = getDescription.Textbox_Description.Text;
+                    Description = getDescription.GetTextboxValue();
                     MyCanvus.Visibility = Visibility.Visible;
                     Button_CreateBlock.Content = "Finish";
                 }

@@ -56,7 +56,7 @@ public partial class ProjectDialog : Window
             return;
         }
         
-        if (File.Exists((DataContext as Project).PathFolder + "\\" + (DataContext as Project).Name + ".apdf") && !isEdited)
+        if (File.Exists((DataContext as Project).PathFolder + "\\" + (DataContext as Project).Name + " [V2.1].apdf") && !isEdited)
         {
             MessageBox.Show("This project name is already in use, please use a different name!", "Validation message", MessageBoxButton.OK, MessageBoxImage.Warning);
             return;

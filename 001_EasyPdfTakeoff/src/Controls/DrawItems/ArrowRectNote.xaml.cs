@@ -8,8 +8,6 @@ using EasyPdfTakeoff.Core.Enums;
 using EasyPdfTakeoff.Core.Abstract;
 using System.Windows.Controls.Primitives;
 using EasyPdfTakeoff.Core.Utilities;
-using EasyPdfTakeoff.Infrastructure.BaseClasses;
-using EasyPdfTakeoff.ViewModels.MessageBox;
 
 namespace EasyPdfTakeoff.Controls.DrawItems
 {
