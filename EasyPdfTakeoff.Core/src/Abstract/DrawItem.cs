@@ -67,10 +67,13 @@ namespace EasyPdfTakeoff.Core.Abstract
             set { planScale = value; OnPropertyChanged(); }
         }
 
+        /// <summary>
+        /// Цвет объекта; объект меняет свою кисть, поэтому замороженная кисть заменяется копией.
+        /// </summary>
         public SolidColorBrush ColorDrawItem
         {
             get => colorDrawItem;
-            set { colorDrawItem = value; OnPropertyChanged(); }
+            set { colorDrawItem = value != null && value.IsFrozen ? value.Clone() : value; OnPropertyChanged(); }
         }
 
         public string NameDrawItem
