@@ -294,7 +294,7 @@ namespace EasyPdfTakeoff.Data
             drawItems_cmd.Parameters.AddWithValue("@groupcount", (drawItem as ICountable)?.GroupCount);
             drawItems_cmd.Parameters.AddWithValue("@pagemultiple", (drawItem as ICountable)?.PageMultiple);
             drawItems_cmd.Parameters.AddWithValue("@pagecount", (drawItem as ICountable)?.PageCount);
-            drawItems_cmd.Parameters.AddWithValue("@cost", (drawItem as ICalculable)?.Rate);
+            drawItems_cmd.Parameters.AddWithValue("@cost", (drawItem as ICalculable)?.Cost);
             drawItems_cmd.Parameters.AddWithValue("@rate", (drawItem as ICalculable)?.Rate);
             drawItems_cmd.Parameters.AddWithValue("@ItemData", drawItem.ItemData);
             drawItems_cmd.Parameters.AddWithValue("@isVisible",

@@ -63,7 +63,7 @@ namespace EasyPdfTakeoff.Data
             {
                 string fullPath = fileName;
                 string directoryPath = System.IO.Path.GetDirectoryName(fullPath);
-                string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(fullPath);
+                string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(fullPath).Replace(" [V2.1]", string.Empty);
                 currentProject.PathFolder = directoryPath;
                 currentProject.Name = fileNameWithoutExtension;
                 currentProject.OriginalName = fileNameWithoutExtension;

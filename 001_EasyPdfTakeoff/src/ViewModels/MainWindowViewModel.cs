@@ -106,7 +106,7 @@ namespace EasyPdfTakeoff.ViewModels
         /// <summary>
         /// Изображение страницы 150 DPI (в оттенках серого, если так задано в проекте) и превью шириной 900 пикселей.
         /// </summary>
-        private static void RenderPage(PageNavigationItem page, bool isGrayscale)
+        public static void RenderPage(PageNavigationItem page, bool isGrayscale)
         {
             using Patagames.Pdf.Net.PdfDocument document = Patagames.Pdf.Net.PdfDocument.Load(page.PDFdoc);
             Patagames.Pdf.Net.PdfPage pdfPage = document.Pages.First();

@@ -34,7 +34,12 @@ namespace Patagames.Pdf.Net
             get
             {
                 byte[] pixels = Pixels;
-                _image ??= new Bitmap(_width, _height, _useAlpha ? PixelFormat.Format32bppArgb : PixelFormat.Format32bppRgb);
+                if (_image == null)
+                {
+                    // 96 DPI: one pixel of the image is one WPF unit wherever it is shown
+                    _image = new Bitmap(_width, _height, _useAlpha ? PixelFormat.Format32bppArgb : PixelFormat.Format32bppRgb);
+                    _image.SetResolution(96, 96);
+                }
                 BitmapData data = _image.LockBits(new Rectangle(0, 0, _width, _height), ImageLockMode.WriteOnly, _image.PixelFormat);
                 for (int row = 0; row < _height; row++)
                 {
