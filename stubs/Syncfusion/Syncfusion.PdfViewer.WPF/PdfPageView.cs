@@ -36,8 +36,8 @@ namespace Syncfusion.Windows.PdfViewer
             Background = Brushes.White;
             Children.Add(new Image { Source = image, Stretch = Stretch.Fill });
 
-            // The overlay has the stored page's size and is turned like the page, so annotation
-            // bounds (stored page points, top-left origin) times Scale are its own coordinates.
+            // The overlay has the size of the stored page's crop box (page.Size, what PDFium renders) and is
+            // turned like the page, so annotation bounds (its points, top-left origin) times Scale are its own coordinates.
             overlay = new Canvas
             {
                 Width = page.Size.Width * Scale,

@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion's Syncfusion.Pdf package, used by EasyPdfTakeoff.
-// A page of a loaded document: rotation and size come from the PDFsharp page; added annotations
-// are kept here until they are flattened (drawn into the page with PDFsharp's XGraphics).
+// A page of a loaded document: rotation and size come from the PDFsharp page, the page as shown being
+// its crop box (its media box when it has none), as PDFium renders it; added annotations are kept here
+// until they are flattened (drawn into the page with PDFsharp's XGraphics).
 
 using System;
 using System.Collections.Generic;
@@ -11,7 +12,7 @@ using Syncfusion.Pdf.Interactive;
 namespace Syncfusion.Pdf.Parsing
 {
     /// <summary>
-    /// Annotation bounds are in points from the top-left corner of the page as stored,
+    /// Annotation bounds are in points from the top-left corner of the page's crop box as stored,
     /// before its Rotation (clockwise, as viewers show it) is applied.
     /// </summary>
     public class PdfLoadedPage
@@ -23,8 +24,8 @@ namespace Syncfusion.Pdf.Parsing
 
         public PdfPageRotateAngle Rotation => (PdfPageRotateAngle)((Page.Rotate % 360 + 360) % 360);
 
-        /// <summary>The media box in points, not turned.</summary>
-        public SizeF Size => new SizeF((float)Page.MediaBox.Width, (float)Page.MediaBox.Height);
+        /// <summary>The crop box (the media box when the page has none) in points, not turned.</summary>
+        public SizeF Size => new SizeF((float)Page.EffectiveCropBoxReadOnly.Width, (float)Page.EffectiveCropBoxReadOnly.Height);
 
         public PdfLoadedAnnotationCollection Annotations { get; } = new PdfLoadedAnnotationCollection();
 
@@ -40,6 +41,10 @@ namespace Syncfusion.Pdf.Parsing
 
             using (XGraphics graphics = XGraphics.FromPdfPage(Page, XGraphicsPdfPageOptions.Append))
             {
+                // XGraphics puts (x, y) at (x, media box height - y) of the page's user space:
+                // move its origin to the crop box's top-left corner.
+                PdfSharp.Pdf.PdfRectangle shown = Page.EffectiveCropBoxReadOnly;
+                graphics.TranslateTransform(shown.X1, Page.MediaBox.Height - shown.Y2);
                 chosen.ForEach(a => a.Draw(graphics));
             }
 
