@@ -29,8 +29,8 @@ namespace EasyPdfTakeoff.Tests
                 insert.Parameters.AddWithValue("@contactInfo", "site office");
                 insert.Parameters.AddWithValue("@description", null);
                 insert.Parameters.AddWithValue("@commment", null);
-                insert.Parameters.AddWithValue("@creationDate", created.ToString());
-                insert.Parameters.AddWithValue("@lastModified", created.AddDays(3).ToString());
+                insert.Parameters.AddWithValue("@creationDate", created.ToString("s"));
+                insert.Parameters.AddWithValue("@lastModified", created.AddDays(3).ToString("s"));
                 insert.Parameters.AddWithValue("@isGrayscaleModeEnabled", true.ToString());
                 insert.Parameters.AddWithValue("@isAskGrayscaleModeEnabled", false.ToString());
                 insert.Parameters.AddWithValue("@pathFolder", folder);

@@ -94,7 +94,7 @@ namespace EasyPdfTakeoff.Data
             // Создаем соединение с базой данных SQLite
             connection = new SQLiteConnection("Data Source=" + project.PathFolder + "\\" + project.Name + " [V2.1].apdf;Version=3;");
             connection.Open();
-            new SQLiteCommand(createTablesCommandText, connection).ExecuteNonQuery();
+            using (var create_cmd = new SQLiteCommand(createTablesCommandText, connection)) create_cmd.ExecuteNonQuery();
 
             DeleteAllRecords();
             InsertProject(project);
@@ -125,8 +125,7 @@ namespace EasyPdfTakeoff.Data
         {
             connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
             connection.Open();
-            new SQLiteCommand("DELETE FROM TemplateGroup", connection).ExecuteNonQuery();
-            new SQLiteCommand("DELETE FROM TemplateItem", connection).ExecuteNonQuery();
+            using (var delete_cmd = new SQLiteCommand("DELETE FROM TemplateGroup; DELETE FROM TemplateItem;", connection)) delete_cmd.ExecuteNonQuery();
             foreach (var group in templateGroups)
             {
                 using var group_cmd = new SQLiteCommand(insertTemplateGroupCommandText, connection);
@@ -155,25 +154,25 @@ namespace EasyPdfTakeoff.Data
         // Метод для удаления всех записей из таблиц
         private void DeleteAllRecords()
         {
-            var deleteCmd = new SQLiteCommand("DELETE FROM Project", connection);
+            using var deleteCmd = new SQLiteCommand("DELETE FROM Project", connection);
             deleteCmd.ExecuteNonQuery();
 
-            var deleteCmd2 = new SQLiteCommand("DELETE FROM Plans", connection);
+            using var deleteCmd2 = new SQLiteCommand("DELETE FROM Plans", connection);
             deleteCmd2.ExecuteNonQuery();
 
-            var deleteCmd3 = new SQLiteCommand("DELETE FROM Layers", connection);
+            using var deleteCmd3 = new SQLiteCommand("DELETE FROM Layers", connection);
             deleteCmd3.ExecuteNonQuery();
 
-            var deleteCmd5 = new SQLiteCommand("DELETE FROM DrawItems", connection);
+            using var deleteCmd5 = new SQLiteCommand("DELETE FROM DrawItems", connection);
             deleteCmd5.ExecuteNonQuery();
 
-            var deleteCmd7 = new SQLiteCommand("DELETE FROM Groups", connection);
+            using var deleteCmd7 = new SQLiteCommand("DELETE FROM Groups", connection);
             deleteCmd7.ExecuteNonQuery();
 
-            var deleteCmd8 = new SQLiteCommand("DELETE FROM Bookmarks", connection);
+            using var deleteCmd8 = new SQLiteCommand("DELETE FROM Bookmarks", connection);
             deleteCmd8.ExecuteNonQuery();
 
-            var deleteCmd9 = new SQLiteCommand("DELETE FROM Annotations", connection);
+            using var deleteCmd9 = new SQLiteCommand("DELETE FROM Annotations", connection);
             deleteCmd9.ExecuteNonQuery();
         }
 
@@ -187,8 +186,8 @@ namespace EasyPdfTakeoff.Data
             project_cmd.Parameters.AddWithValue("@contactInfo", project.ContactInfo);
             project_cmd.Parameters.AddWithValue("@description", project.Description);
             project_cmd.Parameters.AddWithValue("@commment", project.Comment);
-            project_cmd.Parameters.AddWithValue("@creationDate", project.CreationDate.ToString());
-            project_cmd.Parameters.AddWithValue("@lastModified", project.LastModified.ToString());
+            project_cmd.Parameters.AddWithValue("@creationDate", project.CreationDate.ToString("s"));
+            project_cmd.Parameters.AddWithValue("@lastModified", project.LastModified.ToString("s"));
             project_cmd.Parameters.AddWithValue("@isGrayscaleModeEnabled", project.IsGrayscaleModeEnabled.ToString());
             project_cmd.Parameters.AddWithValue("@isAskGrayscaleModeEnabled",
                 project.IsAskGrayscaleModeEnabled.ToString());

@@ -85,8 +85,8 @@ namespace EasyPdfTakeoff.Data
         {
             connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
             connection.Open();
-            new SQLiteCommand(CreateTemplateGroupTableCommandText, connection).ExecuteNonQuery();
-            new SQLiteCommand(CreateTemplateItemTableCommandText, connection).ExecuteNonQuery();
+            using (SQLiteCommand command = new SQLiteCommand(CreateTemplateGroupTableCommandText + CreateTemplateItemTableCommandText, connection))
+                command.ExecuteNonQuery();
             List<TemplateGroup> templateGroups = LoadTemplateGroup();
             List<TemplateItem> templateItems = LoadTemplateItem();
             templateGroups.ForEach(g => g.TemplateItems = templateItems.Where(t => t.GuidGroup == g.GuidGroup).ToList());
@@ -168,7 +168,7 @@ namespace EasyPdfTakeoff.Data
 
             LayerCollection layers = new LayerCollection();
             layers.CollectionChanged += Application.Current.MainWindow.DataContext.As<MainWindowViewModel>().Layers_CollectionChanged;
-            SQLiteCommand sQLiteCommand = new SQLiteCommand("SELECT * FROM Layers", connection);
+            using SQLiteCommand sQLiteCommand = new SQLiteCommand("SELECT * FROM Layers", connection);
             SQLiteDataReader LayerReader = sQLiteCommand.ExecuteReader();
             while (LayerReader.Read())
             {
@@ -241,7 +241,7 @@ namespace EasyPdfTakeoff.Data
         {
             ObservableCollection<Bookmark> Bookmarks = new ObservableCollection<Bookmark>();
 
-            SQLiteCommand sQLiteCommand = new SQLiteCommand($"SELECT * FROM Bookmarks", connection);
+            using SQLiteCommand sQLiteCommand = new SQLiteCommand($"SELECT * FROM Bookmarks", connection);
             SQLiteDataReader BookmarkReader = sQLiteCommand.ExecuteReader();
             while (BookmarkReader.Read())
             {
@@ -369,7 +369,7 @@ namespace EasyPdfTakeoff.Data
         List<TemplateGroup> LoadTemplateGroup()
         {
 
-            SQLiteCommand sQLiteCommand = new SQLiteCommand($"SELECT * FROM TemplateGroup", connection);
+            using SQLiteCommand sQLiteCommand = new SQLiteCommand($"SELECT * FROM TemplateGroup", connection);
             SQLiteDataReader TemplateGroupReader = sQLiteCommand.ExecuteReader();
             List<TemplateGroup> templateGroups = new List<TemplateGroup>();
             while (TemplateGroupReader.Read())
@@ -387,9 +387,9 @@ namespace EasyPdfTakeoff.Data
         List<TemplateItem> LoadTemplateItem()
         {
             List<TemplateItem> templateItems = new List<TemplateItem>();
-            SQLiteCommand sQLiteCommand = new SQLiteCommand($"SELECT * FROM TemplateItem", connection);
+            using SQLiteCommand sQLiteCommand = new SQLiteCommand($"SELECT * FROM TemplateItem", connection);
 
-            SQLiteDataReader TemplateItemReader = sQLiteCommand.ExecuteReader();
+            using SQLiteDataReader TemplateItemReader = sQLiteCommand.ExecuteReader();
             while (TemplateItemReader.Read())
             {
                 TemplateItem templateItem = new TemplateItem
@@ -447,6 +447,7 @@ namespace EasyPdfTakeoff.Data
                         (drawItem as Counter).Thickness = double.Parse(DrawItemReader["Thickness"].ToString());
                         (drawItem as Counter).TextSize = double.Parse(DrawItemReader["TextSize"].ToString());
                         (drawItem as Counter).Text = DrawItemReader["TextNote"].ToString();
+                        (drawItem as Counter).Rate = double.Parse(DrawItemReader["Rate"].ToString());
                         (drawItem as Counter).Count = int.Parse(DrawItemReader["Count"].ToString());
                         (drawItem as Counter).Multiple = double.Parse(DrawItemReader["Multiple"].ToString());
                         (drawItem as Counter).GroupMultiple = double.Parse(DrawItemReader["GroupMultiple"].ToString());
@@ -503,6 +504,8 @@ namespace EasyPdfTakeoff.Data
                 drawItem.IsFixed = bool.Parse(DrawItemReader["IsFixed"].ToString());
                 drawItem.GuidPlan = Guid.Parse(DrawItemReader["GuidPlan"].ToString());
                 drawItem.PlanScale = currentProject.PlanCollection.FirstOrDefault(t => t.PlanGuid == drawItem.GuidPlan)?.PlanScale;
+                if (drawItem is ICalculable calculable)
+                    calculable.Cost = double.Parse(DrawItemReader["Cost"].ToString());
                 drawItem.ItemData = DrawItemReader["ItemData"].ToString();
                 string points = DrawItemReader.GetString(4);
                 if (!string.IsNullOrEmpty(points))

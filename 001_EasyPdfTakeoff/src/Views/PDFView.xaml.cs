@@ -138,35 +138,32 @@ namespace EasyPdfTakeoff.Views
         public void ExportBlocks()
         {
             //Export blocks to the Blocks folder next to the application and update the block models source tag
-            if (blockViewModel.BlockList.Count > 0)
+            string blocksPath = "Blocks.json";
+            string blockImageFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Blocks");
+            blocksPath = System.IO.Path.Combine(blockImageFolder, "blocks.json");
+            foreach (BlockDisplay block in blockViewModel.BlockList)
             {
-                string blocksPath = "Blocks.json";
-                string blockImageFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Blocks");
-                blocksPath = System.IO.Path.Combine(blockImageFolder, "blocks.json");
-                foreach (BlockDisplay block in blockViewModel.BlockList)
+                if (block.Location == "" || block.Location == null)
                 {
-                    if (block.Location == "" || block.Location == null)
-                    {
-                        string imageFileName = Guid.NewGuid().ToString() + ".png"; // Random filename with a png extension
-                        string imageFullPath = System.IO.Path.Combine(blockImageFolder, imageFileName); // Full path to save the image
-                        block.Bitmap.Save(imageFullPath); // Save the image
-                        block.Location = imageFileName; // Store the filename in the block
-                    }
+                    string imageFileName = Guid.NewGuid().ToString() + ".png"; // Random filename with a png extension
+                    string imageFullPath = System.IO.Path.Combine(blockImageFolder, imageFileName); // Full path to save the image
+                    block.Bitmap.Save(imageFullPath); // Save the image
+                    block.Location = imageFileName; // Store the filename in the block
                 }
-                
-                // Check if the directory doesn't exist and create it if necessary
-                if (!System.IO.Directory.Exists(blockImageFolder))
-                {
-                    System.IO.Directory.CreateDirectory(blockImageFolder);
-                }
-
-                // Check if the file doesn't exist and create it if necessary
-                if (!System.IO.File.Exists(blocksPath))
-                {
-                    System.IO.File.WriteAllText(blocksPath, JsonConvert.SerializeObject(new List<BlockDisplay>(), Newtonsoft.Json.Formatting.Indented));
-                }
-                System.IO.File.WriteAllText(blocksPath, System.Text.Json.JsonSerializer.Serialize(blockViewModel.BlockList, new JsonSerializerOptions { WriteIndented = true }));
             }
+            
+            // Check if the directory doesn't exist and create it if necessary
+            if (!System.IO.Directory.Exists(blockImageFolder))
+            {
+                System.IO.Directory.CreateDirectory(blockImageFolder);
+            }
+
+            // Check if the file doesn't exist and create it if necessary
+            if (!System.IO.File.Exists(blocksPath))
+            {
+                System.IO.File.WriteAllText(blocksPath, JsonConvert.SerializeObject(new List<BlockDisplay>(), Newtonsoft.Json.Formatting.Indented));
+            }
+            System.IO.File.WriteAllText(blocksPath, System.Text.Json.JsonSerializer.Serialize(blockViewModel.BlockList, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         private void PDFViewer_DocumentLoaded(object sender, EventArgs args)
@@ -469,7 +466,7 @@ namespace EasyPdfTakeoff.Views
                     Mode = "Screenshot";
                     IsSelectionActive = true;
                     Button_CreateBlock.IsEnabled = false;
-                    Description = getDescription.GetTextboxValue();
+                    Description = getDescription.NameLayer;
                     MyCanvus.Visibility = Visibility.Visible;
                     Button_CreateScreenshot.Content = "Finish";
                 }
@@ -519,7 +516,7 @@ namespace EasyPdfTakeoff.Views
                     Mode = "Block";
                     IsSelectionActive = true;
                     Button_CreateScreenshot.IsEnabled = false;
-                    Description = getDescription.GetTextboxValue();
+                    Description = getDescription.NameLayer;
                     MyCanvus.Visibility = Visibility.Visible;
                     Button_CreateBlock.Content = "Finish";
                 }
