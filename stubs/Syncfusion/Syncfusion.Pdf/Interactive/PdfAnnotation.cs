@@ -21,7 +21,7 @@ namespace Syncfusion.Pdf.Interactive
 
         public PdfAnnotationFlags AnnotationFlags { get; set; }
 
-        /// <summary>In points from the top-left corner of the stored (unturned) page.</summary>
+        /// <summary>In points from the top-left corner of the stored (unturned) page's crop box.</summary>
         internal RectangleF Bounds { get; set; }
 
         internal abstract PdfLoadedAnnotationType Type { get; }
