@@ -300,7 +300,9 @@ namespace EasyPdfTakeoff.Controls
             {
                 NameDrawItem = this.NameDrawItem,
                 ColorDrawItem = ColorDrawItem,
-                Comment=Comment
+                Comment=Comment,
+                Text = Text,
+                TextSize = TextSize
             };
 
             return circl;

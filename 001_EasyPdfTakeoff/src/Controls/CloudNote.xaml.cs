@@ -275,7 +275,7 @@ namespace EasyPdfTakeoff.Controls
 
         public override DrawItem Clone()
         {
-            CloudNote drawItem = new CloudNote() { NameDrawItem = NameDrawItem, ColorDrawItem = ColorDrawItem, Comment = Comment };
+            CloudNote drawItem = new CloudNote() { NameDrawItem = NameDrawItem, ColorDrawItem = ColorDrawItem, Comment = Comment, Text = Text, TextSize = TextSize };
             return drawItem;
         }
 

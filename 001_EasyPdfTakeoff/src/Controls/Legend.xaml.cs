@@ -63,6 +63,10 @@ namespace EasyPdfTakeoff.Controls
         {
             if (e.NewItems != null && e.NewItems.Count > 0)
                 DimensionItems.Items.Add(e.NewItems[0]);
+            if (e.OldItems != null && e.OldItems.Count > 0)
+                DimensionItems.Items.Remove(e.OldItems[0]);
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+                DimensionItems.Items.Clear();
         }
 
         private void RenderPolygon()
@@ -119,6 +123,8 @@ namespace EasyPdfTakeoff.Controls
                 Thickness = Thickness,
                 TextSize = TextSize,
             };
+            foreach (Dimension dimension in ShapeInfos)
+                legend.ShapeInfos.Add(dimension);
             return legend;
         }
 

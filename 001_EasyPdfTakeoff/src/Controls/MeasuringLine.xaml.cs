@@ -126,8 +126,8 @@ namespace EasyPdfTakeoff.Controls
 
             if (Points.Count == 3)
             {
-                canvas.Children.Remove(SizeSides[nIndex]);
-                SizeSides.RemoveAt(nIndex);
+                canvas.Children.Remove(SizeSides[SizeSides.Count - 1]);
+                SizeSides.RemoveAt(SizeSides.Count - 1);
             }
 
             if (SizeSides.Count < 1) { }

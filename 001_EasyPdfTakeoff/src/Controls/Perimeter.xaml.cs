@@ -262,6 +262,7 @@ namespace EasyPdfTakeoff.Controls
                 {
                     for (int ex = subDivideListLines.Count - 1; ex >= length; ex--)
                     {
+                        subDivideListLines[ex].ForEach(canvas.Children.Remove);
                         subDivideListLines.Remove(subDivideListLines[ex]);
                     }
                 }
@@ -271,6 +272,7 @@ namespace EasyPdfTakeoff.Controls
                 {
                     for (int ex = subDivideListTextBoxies.Count - 1; ex >= length; ex--)
                     {
+                        subDivideListTextBoxies[ex].ForEach(canvas.Children.Remove);
                         subDivideListTextBoxies.Remove(subDivideListTextBoxies[ex]);
                     }
                 }
@@ -320,7 +322,7 @@ namespace EasyPdfTakeoff.Controls
             {
                 if (subDivideListTextBoxies.Count > 0 && subDivideListLines.Count > 0)
                 {
-                    for (int i = 0; i < length; i++)
+                    for (int i = 0; i < subDivideListTextBoxies.Count; i++)
                     {
                         DelSubDivide(subDivideListTextBoxies[i], subDivideListLines[i]);
                     }

@@ -288,7 +288,9 @@ namespace EasyPdfTakeoff.Controls
 			{
 				NameDrawItem = NameDrawItem,
 				ColorDrawItem = ColorDrawItem,
-				Comment = Comment
+				Comment = Comment,
+				Text = Text,
+				TextSize = TextSize
 			};
 
 			return rectNote;

@@ -80,7 +80,7 @@ namespace EasyPdfTakeoff.Controls
             if (Points.Count == 10)
             {
                 double offset = (value - height) / 2;
-                if (Points[1].X < Points[5].X)
+                if (Points[1].Y > Points[5].Y)
                 {
                     MovePoint(1, 0, offset);
                     MovePoint(5, 0, -offset);
@@ -291,7 +291,7 @@ namespace EasyPdfTakeoff.Controls
             }
             else
             {
-                Points[indexPoint] = new Point(Points[indexMovePoint].X + offsetX, Points[indexMovePoint].Y + offsetY);
+                Points[indexPoint] = new Point(Points[indexPoint].X + offsetX, Points[indexPoint].Y + offsetY);
                 CalcStartPoint();
             }
         }
@@ -422,7 +422,8 @@ namespace EasyPdfTakeoff.Controls
                 NameDrawItem = this.NameDrawItem,
                 ColorDrawItem = this.ColorDrawItem,
                 Comment = this.Comment,
-                Text = this.Text
+                Text = this.Text,
+                TextSize = this.TextSize
             };
 
             return item;

@@ -93,14 +93,15 @@ namespace EasyPdfTakeoff.Data
 
             // Создаем соединение с базой данных SQLite
             connection = new SQLiteConnection("Data Source=" + project.PathFolder + "\\" + project.Name + " [V2.1].apdf;Version=3;");
+            using SQLiteConnection projectConnection = connection;
             connection.Open();
             using (var create_cmd = new SQLiteCommand(createTablesCommandText, connection)) create_cmd.ExecuteNonQuery();
 
             DeleteAllRecords();
             InsertProject(project);
 
-            // Параллельная обработка планов документа
-            Parallel.ForEach(project.PlanCollection, plan => InsertPlan(plan));
+            // Вставка планов документа (одно соединение SQLite не используется из нескольких потоков)
+            project.PlanCollection.ToList().ForEach(plan => InsertPlan(plan));
 
             // Вставка слоев
             project.Layers.ToList().ForEach(layer => InsertLayer(layer));
@@ -124,6 +125,7 @@ namespace EasyPdfTakeoff.Data
         public void SaveTemplates(string fileName, IEnumerable<TemplateGroup> templateGroups, IEnumerable<TemplateItem> templateItems)
         {
             connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
+            using SQLiteConnection templateConnection = connection;
             connection.Open();
             using (var delete_cmd = new SQLiteCommand("DELETE FROM TemplateGroup; DELETE FROM TemplateItem;", connection)) delete_cmd.ExecuteNonQuery();
             foreach (var group in templateGroups)

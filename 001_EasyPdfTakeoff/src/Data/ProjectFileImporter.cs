@@ -34,6 +34,7 @@ namespace EasyPdfTakeoff.Data
         public Project LoadProjectFile(string fileName)
         {
             connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
+            using SQLiteConnection projectConnection = connection;
             connection.Open();
             currentProject = new Project();
             string nameFolder;
@@ -84,6 +85,7 @@ namespace EasyPdfTakeoff.Data
         public List<TemplateGroup> LoadTemplateFile(string fileName)
         {
             connection = new SQLiteConnection($"Data Source={fileName};Version=3;");
+            using SQLiteConnection templateConnection = connection;
             connection.Open();
             using (SQLiteCommand command = new SQLiteCommand(CreateTemplateGroupTableCommandText + CreateTemplateItemTableCommandText, connection))
                 command.ExecuteNonQuery();
@@ -260,8 +262,8 @@ namespace EasyPdfTakeoff.Data
         Layer LoadAnnotations()
         {
             Layer layer = new Layer();
-            SQLiteCommand sQLiteCommand = new SQLiteCommand("SELECT * FROM Annotations", connection);
-            SQLiteDataReader annotationReader = sQLiteCommand.ExecuteReader();
+            using SQLiteCommand sQLiteCommand = new SQLiteCommand("SELECT * FROM Annotations", connection);
+            using SQLiteDataReader annotationReader = sQLiteCommand.ExecuteReader();
             List<TempAnnotation> TempAnnotations = new List<TempAnnotation>();
             while (annotationReader.Read())
             {
@@ -411,9 +413,9 @@ namespace EasyPdfTakeoff.Data
         }
         void LoadDrawItems(ref GroupDrawItems group)
         {
-            SQLiteCommand DrawItemCommand = new SQLiteCommand("SELECT * FROM DrawItems WHERE GuidGroup = @GuidGroup", connection);
+            using SQLiteCommand DrawItemCommand = new SQLiteCommand("SELECT * FROM DrawItems WHERE GuidGroup = @GuidGroup", connection);
             DrawItemCommand.Parameters.AddWithValue("@GuidGroup", group.GuidGroupDrawItem.ToString());
-            SQLiteDataReader DrawItemReader = DrawItemCommand.ExecuteReader();
+            using SQLiteDataReader DrawItemReader = DrawItemCommand.ExecuteReader();
             while (DrawItemReader.Read())
             {
                 string typeObject = DrawItemReader.GetString(5);

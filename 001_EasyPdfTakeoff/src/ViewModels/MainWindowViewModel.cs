@@ -114,8 +114,7 @@ namespace EasyPdfTakeoff.ViewModels
             page.PageHeight = pdfPage.Height;
             int width = (int)(pdfPage.Width / 72.0 * 150.0);
             int height = (int)(pdfPage.Height / 72.0 * 150.0);
-            RenderFlags renderFlags = isGrayscale ?
-                RenderFlags.FPDF_GRAYSCALE :
+            RenderFlags renderFlags = (isGrayscale ? RenderFlags.FPDF_GRAYSCALE : 0) |
                 RenderFlags.FPDF_PRINTING | RenderFlags.FPDF_ANNOT;
             using Patagames.Pdf.Net.PdfBitmap bitmap = new Patagames.Pdf.Net.PdfBitmap(width, height, false, false);
             bitmap.FillRect(0, 0, width, height, Patagames.Pdf.FS_COLOR.White);

@@ -229,6 +229,7 @@ namespace EasyPdfTakeoff.Views
         {
             MemoryStream memory = new MemoryStream();
             pdfBitmap.Image.Save(memory, System.Drawing.Imaging.ImageFormat.Png);
+            memory.Position = 0;
             BitmapImage bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
             //Set the caching to None so that when the document is updated, the same image retrieve.
@@ -252,14 +253,13 @@ namespace EasyPdfTakeoff.Views
                     int sizeX_document = (int)(page.Width / 72.0 * dpix_document);
                     int sizeY_document = (int)(page.Height / 72.0 * dpiy_document);
 
-                    Patagames.Pdf.Net.PdfDocument pdfDocument = Patagames.Pdf.Net.PdfDocument.CreateNew();
+                    using Patagames.Pdf.Net.PdfDocument pdfDocument = Patagames.Pdf.Net.PdfDocument.CreateNew();
                     bool isGray = PageNav.mainWindowViewModel.isGrayscaleModeEnableForCurrent;
                     pdfDocument.Pages.ImportPages(document, (count + 1).ToString(), 0);
 
                     //set the flags accordingly
                     var renderFlags =
-                        isGray ?
-                        Patagames.Pdf.Enums.RenderFlags.FPDF_GRAYSCALE :
+                        (isGray ? Patagames.Pdf.Enums.RenderFlags.FPDF_GRAYSCALE : 0) |
                         Patagames.Pdf.Enums.RenderFlags.FPDF_PRINTING | Patagames.Pdf.Enums.RenderFlags.FPDF_ANNOT;
 
                     using (Patagames.Pdf.Net.PdfBitmap bmp_document = new Patagames.Pdf.Net.PdfBitmap(sizeX_document, sizeY_document, false, false))
@@ -409,6 +409,7 @@ namespace EasyPdfTakeoff.Views
             PdfLoadedPage firstPage = PDFViewer.LoadedDocument.Pages[0] as PdfLoadedPage;
             System.Drawing.RectangleF region = new System.Drawing.RectangleF(100, 100, 200, 100); // 200x100 region
             PdfSquareAnnotation square = new PdfSquareAnnotation(region);
+            PDFViewer.ShapeAnnotationChanged -= PDFViewer_ShapeAnnotationChanged;
             PDFViewer.ShapeAnnotationChanged += PDFViewer_ShapeAnnotationChanged;
             LineBorder border = new LineBorder();
             square.Color = System.Drawing.Color.Red;
@@ -471,7 +472,7 @@ namespace EasyPdfTakeoff.Views
                     Button_CreateScreenshot.Content = "Finish";
                 }
             }
-            else if (Mode == "Screenshot")
+            else if (Mode == "Screenshot" && MyCanvus.Children.Count > 0)
             {
                 //Store Rectangle Area its maths.
 
@@ -521,7 +522,7 @@ namespace EasyPdfTakeoff.Views
                     Button_CreateBlock.Content = "Finish";
                 }
             }
-            else if (Mode == "Block")
+            else if (Mode == "Block" && MyCanvus.Children.Count > 0)
             {
                 //Store Rectangle Area its maths.
 

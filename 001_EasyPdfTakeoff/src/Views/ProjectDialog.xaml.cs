@@ -84,7 +84,7 @@ public partial class ProjectDialog : Window
 
     private void SelectPathPdf_Click(object sender, RoutedEventArgs e)
     {
-        var fileDialog = new OpenFileDialog()
+        using var fileDialog = new OpenFileDialog()
         {
             Filter = "Database files (*.pdf)|*.pdf;",
             FilterIndex = 0,

@@ -151,7 +151,7 @@ public partial class ScaleToolWindow : Window
                 (DataContext as ScaleToolViewModel).CurrentScaleValue = (devicePixel / val);
                 (DataContext as ScaleToolViewModel).CurrentScaleToolMetric = "Meters";
 
-                double calcVal = ((devicePixel / val));
+                double calcVal = ((devicePixel / val) * 0.3048);
                 MyText.Text = "Known Scale - Scale Set: " + calcVal.ToString() + "PageSize: " + pageSizeInches.ToString();
             }
             if (ScaleSelect == "1:100")

@@ -210,7 +210,7 @@ namespace EasyPdfTakeoff.Controls.DrawItems
 
                 for (int i = minIndex, j = 1; j < 9; i++, j++)
                 {
-                    if (i >= Points.Count) i = 2;
+                    if (i >= Points.Count) i = 1;
 
                     Points[j] = new Point(copyPoints[i].X, copyPoints[i].Y);
                 }
@@ -266,7 +266,7 @@ namespace EasyPdfTakeoff.Controls.DrawItems
 
         public override DrawItem Clone()
         {
-            var clone = new ArrowRectNote { NameDrawItem = NameDrawItem, ColorDrawItem = ColorDrawItem, Comment = Comment } as DrawItem;
+            var clone = new ArrowRectNote { NameDrawItem = NameDrawItem, ColorDrawItem = ColorDrawItem, Comment = Comment, Text = Text, TextSize = TextSize } as DrawItem;
 
             return clone;
         }
