@@ -14,7 +14,7 @@ using EasyPdfTakeoff.ViewModels;
 namespace EasyPdfTakeoff.Views
 {
     /// <summary>
-    /// Interaction logic for TakeoffTemplateWindow.xaml
+    /// Interaction logic for TemplateWindow.xaml
     /// </summary>
     public partial class TemplateWindow : Window
     {
