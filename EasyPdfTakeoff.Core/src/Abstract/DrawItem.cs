@@ -205,7 +205,7 @@ namespace EasyPdfTakeoff.Core.Abstract
         /// <summary>
         /// Ставит подписи в середины сторон вдоль них; лишняя подпись относится к замыкающей стороне.
         /// </summary>
-        protected void RenderTextBoxies()
+        protected void RenderTextBoxes()
         {
             for (int i = 0; i < SizeSides.Count && i < Points.Count; i++)
             {

@@ -8,7 +8,7 @@ namespace EasyPdfTakeoff.Core.Utilities
         /// <summary>
         /// Расстояние между двумя точками.
         /// </summary>
-        public static double GetLenght(this Point startPoint, Point endPoint)
+        public static double GetLength(this Point startPoint, Point endPoint)
         {
             return (endPoint - startPoint).Length;
         }

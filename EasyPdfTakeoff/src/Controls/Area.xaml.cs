@@ -128,7 +128,7 @@ namespace EasyPdfTakeoff.Controls
             //у отрезка две точки - начальная и конечная
             if (Points.Count > 1)
             {
-                RenderTextBoxies();
+                RenderTextBoxes();
                 if (DrawItemState == DrawItemState.NotEndDrawing || DrawItemState == DrawItemState.NotCorrecteDrawing)
                 {
                     Scaling();
@@ -152,7 +152,7 @@ namespace EasyPdfTakeoff.Controls
                 if (index>=Points.Count)
                 {
                     index--;
-                        scaledSide = PlanScale.GetScaleSide(Points[0].GetLenght(Points[index]));
+                        scaledSide = PlanScale.GetScaleSide(Points[0].GetLength(Points[index]));
                         sideText.Text = $"{scaledSide} {ScaleTool.GetCurrentScaleSymbol(false)}";
                         wholeSide += scaledSide;
 
@@ -160,7 +160,7 @@ namespace EasyPdfTakeoff.Controls
                 }
                 else
                 {
-                    scaledSide = PlanScale.GetScaleSide(Points[index-1].GetLenght(Points[index]));
+                    scaledSide = PlanScale.GetScaleSide(Points[index-1].GetLength(Points[index]));
                     sideText.Text = $"{scaledSide} {ScaleTool.GetCurrentScaleSymbol(false)}";
                     wholeSide += scaledSide;
                 }

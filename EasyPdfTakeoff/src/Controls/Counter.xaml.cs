@@ -194,12 +194,12 @@ namespace EasyPdfTakeoff.Controls
             {
                 Canvas.SetLeft(CounterTextBlock, Points[3].X);
                 Canvas.SetTop(CounterTextBlock, Points[3].Y);
-                Canvas.SetLeft(Elipce, (Points[2].X + Points[6].X) / 2);
-                Canvas.SetTop(Elipce, (Points[0].Y + Points[4].Y) / 2);
+                Canvas.SetLeft(CounterEllipse, (Points[2].X + Points[6].X) / 2);
+                Canvas.SetTop(CounterEllipse, (Points[0].Y + Points[4].Y) / 2);
                 WidthCounter = Math.Abs(Points[2].X - Points[6].X);
                 HeightCounter = Math.Abs(Points[0].Y - Points[4].Y);
-                Canvas.SetLeft(Elipce, (Points[2].X + Points[6].X) / 2 - WidthCounter / 2);
-                Canvas.SetTop(Elipce, (Points[0].Y + Points[4].Y) / 2 - HeightCounter / 2);
+                Canvas.SetLeft(CounterEllipse, (Points[2].X + Points[6].X) / 2 - WidthCounter / 2);
+                Canvas.SetTop(CounterEllipse, (Points[0].Y + Points[4].Y) / 2 - HeightCounter / 2);
             }
         }
 

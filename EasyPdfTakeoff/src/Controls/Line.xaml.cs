@@ -29,7 +29,7 @@ namespace EasyPdfTakeoff.Controls
         private double GetInchesPerSubDivide()
         {
             double inchesPerSubDivide = PlanScale.GetScaleSide(
-               MathGeometry.GetLenght(Points[0], Points[1]));
+               MathGeometry.GetLength(Points[0], Points[1]));
             if (ScaleTool.CurrentScaleToolMetric != Core.Enums.ScaleToolMetrics.Imperial_architectural)
             {
                 inchesPerSubDivide = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric,
@@ -159,7 +159,7 @@ namespace EasyPdfTakeoff.Controls
 
         #region Fields
         private double dimension;
-        private List<TextBox> subDivideTextBoxies;
+        private List<TextBox> subDivideTextBoxes;
         private List<System.Windows.Shapes.Line> subDivideLines;
         private double rate = 0;
         private double cost = 0;
@@ -180,7 +180,7 @@ namespace EasyPdfTakeoff.Controls
             InitializeComponent();
             Points.Changed += OnPointsChanged;
             DimensionType = Core.Enums.DimensionType.Perimeter; //погонная высота
-            subDivideTextBoxies = new List<TextBox>();
+            subDivideTextBoxes = new List<TextBox>();
             subDivideLines = new List<System.Windows.Shapes.Line>();
             Poly.SnapsToDevicePixels = true;
             Poly.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
@@ -210,7 +210,7 @@ namespace EasyPdfTakeoff.Controls
             }
             if (SizeSides.Count > 0)
             {
-                RenderTextBoxies();
+                RenderTextBoxes();
                 if (DrawItemState == Core.Enums.DrawItemState.New ||
                     DrawItemState == Core.Enums.DrawItemState.Editing)
                 {
@@ -234,7 +234,7 @@ namespace EasyPdfTakeoff.Controls
                 }
                 if (dimension >= inchesPerSubDivide)
                 {
-                    if (subDivideTextBoxies.Count < 2)
+                    if (subDivideTextBoxes.Count < 2)
                     {
                         AddSubDivide();
                     }
@@ -253,10 +253,10 @@ namespace EasyPdfTakeoff.Controls
 
         private void DelSubDivide()
         {
-            for (int i = 0; i < subDivideTextBoxies.Count;)
+            for (int i = 0; i < subDivideTextBoxes.Count;)
             {
-                canvas.Children.Remove(subDivideTextBoxies[i]);
-                subDivideTextBoxies.Remove(subDivideTextBoxies[i]);
+                canvas.Children.Remove(subDivideTextBoxes[i]);
+                subDivideTextBoxes.Remove(subDivideTextBoxes[i]);
             }
             for (int i = 0; i < subDivideLines.Count;)
             {
@@ -267,7 +267,7 @@ namespace EasyPdfTakeoff.Controls
         private void AddSubDivide()
         {
             double inchesPerSubDivide = PlanScale.GetScaleSide(
-                MathGeometry.GetLenght(Points[0], Points[1]));
+                MathGeometry.GetLength(Points[0], Points[1]));
             if (ScaleTool.CurrentScaleToolMetric != Core.Enums.ScaleToolMetrics.Imperial_architectural)
             {
                 inchesPerSubDivide = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric,
@@ -276,10 +276,10 @@ namespace EasyPdfTakeoff.Controls
             double count = inchesPerSubDivide / (double)this.inchesPerSubDivide;
             for (int i = 0; i < count; i++)
             {
-                subDivideTextBoxies.Add(GetDefaultTextBoxSide());
-                subDivideTextBoxies[i].BorderThickness = new Thickness(0);
-                subDivideTextBoxies[i].Background = new SolidColorBrush(Colors.Transparent);
-                canvas.Children.Add(subDivideTextBoxies[i]);
+                subDivideTextBoxes.Add(GetDefaultTextBoxSide());
+                subDivideTextBoxes[i].BorderThickness = new Thickness(0);
+                subDivideTextBoxes[i].Background = new SolidColorBrush(Colors.Transparent);
+                canvas.Children.Add(subDivideTextBoxes[i]);
             }
             for (int i = 0; i < count; i++)
             {
@@ -292,8 +292,8 @@ namespace EasyPdfTakeoff.Controls
         private void RenderSubDivide()
         {
             double Dimension = Math.Round(
-                PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[0], Points[1])), 2);
-            this.CheckDifferentLenght();
+                PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[1])), 2);
+            this.CheckDifferentLength();
             double x0 = Points[0].X;
             double y0 = Points[0].Y;
             double deltaX = Points[1].X - Points[0].X;
@@ -309,7 +309,7 @@ namespace EasyPdfTakeoff.Controls
                     inchesPerSubDivide), 2);
             }
             // Calculate the size when splitting
-            double k = 1.0 / subDivideTextBoxies.Count;
+            double k = 1.0 / subDivideTextBoxes.Count;
             // Length of the division marks
             int lengthLines = 16;
             // Find the unit vector along the line
@@ -319,7 +319,7 @@ namespace EasyPdfTakeoff.Controls
             xx /= lenLine;
             yy /= lenLine;
             Point point0 = Points[0];
-            for (int i = 0; i < subDivideTextBoxies.Count; i++)
+            for (int i = 0; i < subDivideTextBoxes.Count; i++)
             {
                 // Calculate the coordinates of the point
                 double u = k * (i + 1);
@@ -334,16 +334,16 @@ namespace EasyPdfTakeoff.Controls
                 }
 
                 // Set the position of the text box
-                DrawItem.CanvasSetPoint(subDivideTextBoxies[i], new Point(point0.X, point0.Y + 10));
-                subDivideTextBoxies[i].Text = inchesPerSubDivide.ToString();
-                subDivideTextBoxies[i].RenderTransform = rotateTransform;
+                DrawItem.CanvasSetPoint(subDivideTextBoxes[i], new Point(point0.X, point0.Y + 10));
+                subDivideTextBoxes[i].Text = inchesPerSubDivide.ToString();
+                subDivideTextBoxes[i].RenderTransform = rotateTransform;
                 point0 = point1;
             }
         }
-        private void CheckDifferentLenght()
+        private void CheckDifferentLength()
         {
             double principle = PlanScale.GetScaleSide(
-                MathGeometry.GetLenght(Points[0], Points[1]));
+                MathGeometry.GetLength(Points[0], Points[1]));
             if (ScaleTool.CurrentScaleToolMetric != Core.Enums.ScaleToolMetrics.Imperial_architectural)
             {
                 principle = Math.Round(
@@ -353,22 +353,22 @@ namespace EasyPdfTakeoff.Controls
             }
             int countText = (int)(principle / inchesPerSubDivide);
             countText = countText < 2 ? 0 : countText;
-            if (countText > subDivideTextBoxies.Count)
+            if (countText > subDivideTextBoxes.Count)
             {
-                for (int i = subDivideTextBoxies.Count; i < countText; i++)
+                for (int i = subDivideTextBoxes.Count; i < countText; i++)
                 {
-                    subDivideTextBoxies.Add(GetDefaultTextBoxSide());
-                    subDivideTextBoxies[i].BorderThickness = new Thickness(0);
-                    subDivideTextBoxies[i].Background = new SolidColorBrush(Colors.Transparent);
-                    canvas.Children.Add(subDivideTextBoxies[i]);
+                    subDivideTextBoxes.Add(GetDefaultTextBoxSide());
+                    subDivideTextBoxes[i].BorderThickness = new Thickness(0);
+                    subDivideTextBoxes[i].Background = new SolidColorBrush(Colors.Transparent);
+                    canvas.Children.Add(subDivideTextBoxes[i]);
                 }
             }
-            if (countText < subDivideTextBoxies.Count)
+            if (countText < subDivideTextBoxes.Count)
             {
-                for (int i = countText; i < subDivideTextBoxies.Count;)
+                for (int i = countText; i < subDivideTextBoxes.Count;)
                 {
-                    canvas.Children.Remove(subDivideTextBoxies[i]);
-                    subDivideTextBoxies.Remove(subDivideTextBoxies[i]);
+                    canvas.Children.Remove(subDivideTextBoxes[i]);
+                    subDivideTextBoxes.Remove(subDivideTextBoxes[i]);
                 }
             }
 
@@ -400,7 +400,7 @@ namespace EasyPdfTakeoff.Controls
         {
             if (SizeSides.Count > 0)
             {
-                Dimension = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[0], Points[1]));
+                Dimension = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[1]));
                 double newDimension = Dimension;
                 Dimension = newDimension / Math.Cos(SlopeAngle * Math.PI / 180);
                 Dimension *= Multiple;

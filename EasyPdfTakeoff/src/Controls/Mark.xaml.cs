@@ -84,8 +84,8 @@ namespace EasyPdfTakeoff.Controls
         {
             List<int> numbers = new List<int>();
             List<int> numberHalfs = new List<int>();
-            List<int> numberХ = new List<int>();
-            List<int> numberHalfХ = new List<int>();
+            List<int> numberX = new List<int>();
+            List<int> numberHalfX = new List<int>();
             switch (indexMovePoint)
             {
                 case 0:
@@ -99,20 +99,20 @@ namespace EasyPdfTakeoff.Controls
                         numbers.AddRange(new List<int>() { 0, 1, 7 });
                         numberHalfs.AddRange(new List<int>() { 2, 6 });
 
-                        numberХ.AddRange(new List<int>() { 1, 2, 3 });
-                        numberHalfХ.AddRange(new List<int>() { 0, 4 });
+                        numberX.AddRange(new List<int>() { 1, 2, 3 });
+                        numberHalfX.AddRange(new List<int>() { 0, 4 });
                     }
                     break;
                 case 2:
                     {
-                        numberХ.AddRange(new List<int>() { 1, 2, 3 });
-                        numberHalfХ.AddRange(new List<int>() { 0, 4 });
+                        numberX.AddRange(new List<int>() { 1, 2, 3 });
+                        numberHalfX.AddRange(new List<int>() { 0, 4 });
                     }
                     break;
                 case 3:
                     {
-                        numberХ.AddRange(new List<int>() { 1, 2, 3 });
-                        numberHalfХ.AddRange(new List<int>() { 0, 4 });
+                        numberX.AddRange(new List<int>() { 1, 2, 3 });
+                        numberHalfX.AddRange(new List<int>() { 0, 4 });
 
                         numbers.AddRange(new List<int>() { 3, 4, 5 });
                         numberHalfs.AddRange(new List<int>() { 2, 6 });
@@ -129,20 +129,20 @@ namespace EasyPdfTakeoff.Controls
                         numbers.AddRange(new List<int>() { 3, 4, 5 });
                         numberHalfs.AddRange(new List<int>() { 2, 6 });
 
-                        numberХ.AddRange(new List<int>() { 5, 6, 7 });
-                        numberHalfХ.AddRange(new List<int>() { 0, 4 });
+                        numberX.AddRange(new List<int>() { 5, 6, 7 });
+                        numberHalfX.AddRange(new List<int>() { 0, 4 });
                     }
                     break;
                 case 6:
                     {
-                        numberХ.AddRange(new List<int>() { 5, 6, 7 });
-                        numberHalfХ.AddRange(new List<int>() { 0, 4 });
+                        numberX.AddRange(new List<int>() { 5, 6, 7 });
+                        numberHalfX.AddRange(new List<int>() { 0, 4 });
                     }
                     break;
                 case 7:
                     {
-                        numberХ.AddRange(new List<int>() { 5, 6, 7 });
-                        numberHalfХ.AddRange(new List<int>() { 0, 4 });
+                        numberX.AddRange(new List<int>() { 5, 6, 7 });
+                        numberHalfX.AddRange(new List<int>() { 0, 4 });
 
                         numbers.AddRange(new List<int>() { 0, 1, 7 });
                         numberHalfs.AddRange(new List<int>() { 2, 6 });
@@ -154,20 +154,20 @@ namespace EasyPdfTakeoff.Controls
                 Points[numbers[i]] = new Point(Points[numbers[i]].X,
                                                  Points[numbers[i]].Y + offsetY);
             }
-            for (int i = 0; i < numberХ.Count; i++)
+            for (int i = 0; i < numberX.Count; i++)
             {
-                Points[numberХ[i]] = new Point(Points[numberХ[i]].X + offsetX,
-                                                 Points[numberХ[i]].Y);
+                Points[numberX[i]] = new Point(Points[numberX[i]].X + offsetX,
+                                                 Points[numberX[i]].Y);
             }
             for (int i = 0; i < numberHalfs.Count; i++)
             {
                 Points[numberHalfs[i]] = new Point(Points[numberHalfs[i]].X,
                                                  Points[numberHalfs[i]].Y + offsetY / 2);
             }
-            for (int i = 0; i < numberHalfХ.Count; i++)
+            for (int i = 0; i < numberHalfX.Count; i++)
             {
-                Points[numberHalfХ[i]] = new Point(Points[numberHalfХ[i]].X + offsetX / 2,
-                                                 Points[numberHalfХ[i]].Y);
+                Points[numberHalfX[i]] = new Point(Points[numberHalfX[i]].X + offsetX / 2,
+                                                 Points[numberHalfX[i]].Y);
             }
         }
 

@@ -70,7 +70,7 @@ namespace EasyPdfTakeoff.Controls
             //при наличии текст боксов обновляем их значения
             if (SizeSides.Count > 0)
             {
-                RenderTextBoxies();
+                RenderTextBoxes();
 
                 if (DrawItemState == DrawItemState.Drawn || DrawItemState == DrawItemState.Edited)
                 {
@@ -94,10 +94,10 @@ namespace EasyPdfTakeoff.Controls
         public void Scaling()
         {
             //получаем расстояние между двумя точками
-            var lenght = MathGeometry.GetLenght(Points[0], Points[1]);
-            SizeSides[0].Text = $"{PlanScale.GetScaleSide(lenght)}";
+            var length = MathGeometry.GetLength(Points[0], Points[1]);
+            SizeSides[0].Text = $"{PlanScale.GetScaleSide(length)}";
 
-            Dimension = PlanScale.GetScaleSide(lenght);
+            Dimension = PlanScale.GetScaleSide(length);
         }
         /// <summary>
         /// метод проверки попадает ли указатель мыши в обьект

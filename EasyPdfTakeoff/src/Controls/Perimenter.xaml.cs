@@ -34,7 +34,7 @@ namespace EasyPdfTakeoff.Controls
         private double cost = 0;
         private bool isSubDivide = false;
 
-        List<List<TextBox>> subDivideListTextBoxies = new List<List<TextBox>>();
+        List<List<TextBox>> subDivideListTextBoxes = new List<List<TextBox>>();
         List<List<System.Windows.Shapes.Line>> subDivideListLines = new List<List<System.Windows.Shapes.Line>>();
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace EasyPdfTakeoff.Controls
             //при наличии текст боксов обновляем их значения
             if (SizeSides.Count > 0)
             {
-                RenderTextBoxies();
+                RenderTextBoxes();
 
                 if (DrawItemState == DrawItemState.Drawn || DrawItemState == DrawItemState.Edited)
                 {
@@ -103,7 +103,7 @@ namespace EasyPdfTakeoff.Controls
         }
         private double GetInchesPerSubDivide(Point startPoint, Point endPoint)
         {
-            var real = PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint));
+            var real = PlanScale.GetScaleSide(MathGeometry.GetLength(startPoint, endPoint));
 
             if (ScaleTool.CurrentScaleToolMetric != ScaleToolMetrics.inch)
                 real = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric, ScaleToolMetrics.inch, real);
@@ -268,12 +268,12 @@ namespace EasyPdfTakeoff.Controls
                 }
 
                 //если текстбоксов размера больше чем сторон то удаляем
-                if (subDivideListTextBoxies.Count > length)
+                if (subDivideListTextBoxes.Count > length)
                 {
-                    for (int ex = subDivideListTextBoxies.Count - 1; ex >= length; ex--)
+                    for (int ex = subDivideListTextBoxes.Count - 1; ex >= length; ex--)
                     {
-                        subDivideListTextBoxies[ex].ForEach(canvas.Children.Remove);
-                        subDivideListTextBoxies.Remove(subDivideListTextBoxies[ex]);
+                        subDivideListTextBoxes[ex].ForEach(canvas.Children.Remove);
+                        subDivideListTextBoxes.Remove(subDivideListTextBoxes[ex]);
                     }
                 }
 
@@ -287,18 +287,18 @@ namespace EasyPdfTakeoff.Controls
                 }
 
                 //если текстбоксов размера меньше чем сторон то добавляем недостающие
-                if (subDivideListTextBoxies.Count < length)
+                if (subDivideListTextBoxes.Count < length)
                 {
-                    for (int ex = subDivideListTextBoxies.Count; ex < length; ex++)
+                    for (int ex = subDivideListTextBoxes.Count; ex < length; ex++)
                     {
-                        subDivideListTextBoxies.Add(new List<TextBox>());
+                        subDivideListTextBoxes.Add(new List<TextBox>());
                     }
                 }
 
                 for (int i = 0; i < length; i++)
                 {
 
-                    var sideReal = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[i], Points[i+1]));
+                    var sideReal = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[i], Points[i+1]));
 
                     var realOnePart = GetInchesPerSubDivide(Points[i], Points[i + 1]);
 
@@ -310,32 +310,32 @@ namespace EasyPdfTakeoff.Controls
 
                     if (sideReal >= realOnePart)
                     {
-                        RenderSubDivide(subDivideListTextBoxies[i], subDivideListLines[i], Points[i], Points[i + 1]);
+                        RenderSubDivide(subDivideListTextBoxes[i], subDivideListLines[i], Points[i], Points[i + 1]);
                     }
-                    if(sideReal < realOnePart && subDivideListTextBoxies.Count > 0 && subDivideListLines.Count > 0)
+                    if(sideReal < realOnePart && subDivideListTextBoxes.Count > 0 && subDivideListLines.Count > 0)
                     {
-                        DelSubDivide(subDivideListTextBoxies[i], subDivideListLines[i]);
+                        DelSubDivide(subDivideListTextBoxes[i], subDivideListLines[i]);
                     }
                 }
             }
             else
             {
-                if (subDivideListTextBoxies.Count > 0 && subDivideListLines.Count > 0)
+                if (subDivideListTextBoxes.Count > 0 && subDivideListLines.Count > 0)
                 {
-                    for (int i = 0; i < subDivideListTextBoxies.Count; i++)
+                    for (int i = 0; i < subDivideListTextBoxes.Count; i++)
                     {
-                        DelSubDivide(subDivideListTextBoxies[i], subDivideListLines[i]);
+                        DelSubDivide(subDivideListTextBoxes[i], subDivideListLines[i]);
                     }
                 }
                 
             }
         }
-        private void DelSubDivide(List<TextBox> subDivideTextBoxies, List<System.Windows.Shapes.Line> subDivideLines)
+        private void DelSubDivide(List<TextBox> subDivideTextBoxes, List<System.Windows.Shapes.Line> subDivideLines)
         {
-            for (int i = 0; i < subDivideTextBoxies.Count;)
+            for (int i = 0; i < subDivideTextBoxes.Count;)
             {
-                canvas.Children.Remove(subDivideTextBoxies[i]);
-                subDivideTextBoxies.Remove(subDivideTextBoxies[i]);
+                canvas.Children.Remove(subDivideTextBoxes[i]);
+                subDivideTextBoxes.Remove(subDivideTextBoxes[i]);
             }
             for (int i = 0; i < subDivideLines.Count;)
             {
@@ -343,17 +343,17 @@ namespace EasyPdfTakeoff.Controls
                 subDivideLines.Remove(subDivideLines[i]);
             }
         }
-        private void RenderSubDivide(List<TextBox> subDivideTextBoxies, List<System.Windows.Shapes.Line> subDivideLines, Point startPoint, Point endPoint)
+        private void RenderSubDivide(List<TextBox> subDivideTextBoxes, List<System.Windows.Shapes.Line> subDivideLines, Point startPoint, Point endPoint)
         {
 
             //получаем длину отрезка
-            var lenght = Math.Round(PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint)), 2);
+            var length = Math.Round(PlanScale.GetScaleSide(MathGeometry.GetLength(startPoint, endPoint)), 2);
 
             //получаем длину деления в дюймах
             var realOnePart = GetInchesPerSubDivide(startPoint, endPoint);
 
             //проверяем нужно ли добавить или удалить текстбокс(ы) и добавляем или удаляем
-            CheckDifferentLenght(subDivideTextBoxies, subDivideLines, startPoint, endPoint);
+            CheckDifferentLength(subDivideTextBoxes, subDivideLines, startPoint, endPoint);
 
             //определяем координаты начала отрезка
             var pointX = startPoint.X;
@@ -366,16 +366,16 @@ namespace EasyPdfTakeoff.Controls
             var angle = MathGeometry.GetAngle(startPoint, endPoint);
             var rt = new System.Windows.Media.RotateTransform(angle, 0, 0);
 
-            var realLenghtOneTextbox = realOnePart;
+            var realLengthOneTextbox = realOnePart;
                        
             if (ScaleTool.CurrentScaleToolMetric != ScaleToolMetrics.inch)
             {
                 //переводим в текущую метрику до сотых
-                realLenghtOneTextbox = Math.Round(ScaleTool.ConvertMetrics(ScaleToolMetrics.inch, ScaleTool.CurrentScaleToolMetric, realLenghtOneTextbox), 2);
+                realLengthOneTextbox = Math.Round(ScaleTool.ConvertMetrics(ScaleToolMetrics.inch, ScaleTool.CurrentScaleToolMetric, realLengthOneTextbox), 2);
             }
 
             //определяем какая длина будет на один бокс от 0 до 1
-            var oneValue = 1.0 / subDivideTextBoxies.Count;
+            var oneValue = 1.0 / subDivideTextBoxes.Count;
 
             var lineLengthMinusCentimeter = 16;
 
@@ -391,7 +391,7 @@ namespace EasyPdfTakeoff.Controls
 
             var derPoint = startPoint;
 
-            for (int i = 0; i < subDivideTextBoxies.Count; i++)
+            for (int i = 0; i < subDivideTextBoxes.Count; i++)
             {
                 //высчитываем координату каждого текст бокса увеличивая значение коэффициента умножения
                 var value = oneValue * (i + 1);
@@ -407,26 +407,26 @@ namespace EasyPdfTakeoff.Controls
                     subDivideLines[i].Y2 = p.Y + (lineLengthMinusCentimeter / 2) * ortX;
                 }
                 //устанавливаем текстбоксы на полученные координаты
-                DrawItem.CanvasSetPoint(subDivideTextBoxies[i], new Point(derPoint.X, derPoint.Y + 10));
+                DrawItem.CanvasSetPoint(subDivideTextBoxes[i], new Point(derPoint.X, derPoint.Y + 10));
 
-                var lengthTextVariable = realLenghtOneTextbox;
+                var lengthTextVariable = realLengthOneTextbox;
 
                 
-                subDivideTextBoxies[i].Text = Math.Round(lengthTextVariable, 2).ToString();
+                subDivideTextBoxes[i].Text = Math.Round(lengthTextVariable, 2).ToString();
 
                 //передаем угол в текст бокс для того чтобы он встал на отрезок под нужным углом
-                subDivideTextBoxies[i].RenderTransform = rt;
+                subDivideTextBoxes[i].RenderTransform = rt;
 
                 derPoint = p;
 
                 //последний текстбокс высчитывается по остатку
-                subDivideTextBoxies.Last().Text = Math.Round((lenght - (realLenghtOneTextbox * (subDivideTextBoxies.Count - 1))), 2).ToString();
+                subDivideTextBoxes.Last().Text = Math.Round((length - (realLengthOneTextbox * (subDivideTextBoxes.Count - 1))), 2).ToString();
             }
         }
-        private void CheckDifferentLenght(List<TextBox> subDivideTextBoxies, List<System.Windows.Shapes.Line> subDivideLines, Point startPoint, Point endPoint)
+        private void CheckDifferentLength(List<TextBox> subDivideTextBoxes, List<System.Windows.Shapes.Line> subDivideLines, Point startPoint, Point endPoint)
         {
             //длина всего сегмента
-            var length = PlanScale.GetScaleSide(MathGeometry.GetLenght(startPoint, endPoint));
+            var length = PlanScale.GetScaleSide(MathGeometry.GetLength(startPoint, endPoint));
 
             //получаем длину деления в дюймах
             var realOnePart = GetInchesPerSubDivide(startPoint, endPoint);
@@ -442,23 +442,23 @@ namespace EasyPdfTakeoff.Controls
             different = different < 2 ? 0 : different;
 
             //добавляем текстбоксы с размерами, если не хватает для режима разбиения
-            if (different > subDivideTextBoxies.Count)
+            if (different > subDivideTextBoxes.Count)
             {
-                for (int i = subDivideTextBoxies.Count; i < different; i++)
+                for (int i = subDivideTextBoxes.Count; i < different; i++)
                 {
-                    subDivideTextBoxies.Add(GetDefaultTextBoxSide());
-                    subDivideTextBoxies[i].BorderThickness = new Thickness(0);
-                    subDivideTextBoxies[i].Background = new SolidColorBrush(Colors.Transparent);
-                    canvas.Children.Add(subDivideTextBoxies[i]);
+                    subDivideTextBoxes.Add(GetDefaultTextBoxSide());
+                    subDivideTextBoxes[i].BorderThickness = new Thickness(0);
+                    subDivideTextBoxes[i].Background = new SolidColorBrush(Colors.Transparent);
+                    canvas.Children.Add(subDivideTextBoxes[i]);
                 }
             }
             //удаляем текстбоксы с размерами, если не хватает для режима разбиения
-            if (different < subDivideTextBoxies.Count)
+            if (different < subDivideTextBoxes.Count)
             {
-                for (int i = different; i < subDivideTextBoxies.Count;)
+                for (int i = different; i < subDivideTextBoxes.Count;)
                 {
-                    canvas.Children.Remove(subDivideTextBoxies[i]);
-                    subDivideTextBoxies.Remove(subDivideTextBoxies[i]);
+                    canvas.Children.Remove(subDivideTextBoxes[i]);
+                    subDivideTextBoxes.Remove(subDivideTextBoxes[i]);
                 }
             }
 
@@ -504,24 +504,24 @@ namespace EasyPdfTakeoff.Controls
             Dimension = 0;
             foreach (var side in SizeSides)
             {
-                var lenght = 0.0;
+                var length = 0.0;
                 //если текущая сторона последняя
                 if (sizeSideCount >= Points.Count)
                 {
                     //производим расчет по точкам замыкающей
-                    lenght = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[0], Points[--sizeSideCount]));
-                    side.Text = $"{lenght} {ScaleTool.GetCurrentScaleSymbol(false)}";
-                    Dimension += lenght;
+                    length = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[--sizeSideCount]));
+                    side.Text = $"{length} {ScaleTool.GetCurrentScaleSymbol(false)}";
+                    Dimension += length;
 
                     break;
                 }
 
                 //посчитываем длину отрезка(текущей стороны)
                 //вычисляем длины со значениями других единиц измерения
-                lenght = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[sizeSideCount - 1], Points[sizeSideCount]));
-                side.Text = $"{lenght} {ScaleTool.GetCurrentScaleSymbol(false)}";
+                length = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[sizeSideCount - 1], Points[sizeSideCount]));
+                side.Text = $"{length} {ScaleTool.GetCurrentScaleSymbol(false)}";
                 //суммируем длины отрезков
-                Dimension += lenght;
+                Dimension += length;
                 //увеличиваем счетчик отрассчетанных сторон
                 sizeSideCount++;
             }

@@ -83,7 +83,7 @@ namespace EasyPdfTakeoff.Controls
 
 			if (Points.Count > 1)
 			{
-				RenderTextBoxies();
+				RenderTextBoxes();
 
 				if (DrawItemState == DrawItemState.Draw || DrawItemState == DrawItemState.Move)
 				{
@@ -110,13 +110,13 @@ namespace EasyPdfTakeoff.Controls
 
 				if (index >= Points.Count)
 				{
-					sideSymbol = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[0], Points[--index]));
+					sideSymbol = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[--index]));
 					side.Text = $"{sideSymbol} {ScaleTool.GetCurrentScaleSymbol()}";
 					length += sideSymbol;
 					break;
 				}
 
-				sideSymbol = PlanScale.GetScaleSide(MathGeometry.GetLenght(Points[index - 1], Points[index]));
+				sideSymbol = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[index - 1], Points[index]));
 				side.Text = $"{sideSymbol} {ScaleTool.GetCurrentScaleSymbol()}";
 				length += sideSymbol;
 				index++;

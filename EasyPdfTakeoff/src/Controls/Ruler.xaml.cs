@@ -48,7 +48,7 @@ namespace EasyPdfTakeoff.Controls
 
 			if (SizeSides.Count > 0)
 			{
-				RenderTextBoxies();
+				RenderTextBoxes();
 
 				if (DrawItemState == DrawItemState.Draw || DrawItemState == DrawItemState.Move)
 				{
@@ -66,7 +66,7 @@ namespace EasyPdfTakeoff.Controls
 		{
 			if(Points.Count > 1)
 			{
-				var scaleLength = MathGeometry.GetLenght(Points[0], Points[1]);
+				var scaleLength = MathGeometry.GetLength(Points[0], Points[1]);
 				SizeSides[0].Text = $"{scaleLength}";
 				Dimension = scaleLength;
 			}

@@ -387,7 +387,7 @@ namespace EasyPdfTakeoff.Controls
             double minLen = int.MaxValue;
             for (int i = 1; i < Points.Count; i++)
             {
-                double len = MathGeometry.GetLenght(Points[0], Points[i]);
+                double len = MathGeometry.GetLength(Points[0], Points[i]);
                 if (len < minLen)
                 {
                     indexMinLen = i;

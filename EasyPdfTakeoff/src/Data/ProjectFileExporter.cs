@@ -108,7 +108,7 @@ namespace EasyPdfTakeoff.Data
 
 
             // Вставка аннотаций и закладок
-            SaveAnnotaions(project.Annotations);
+            SaveAnnotations(project.Annotations);
             Project.Bookmarks.ToList().ForEach(bookmark => InsertBookmark(bookmark));
 
 
@@ -308,18 +308,18 @@ namespace EasyPdfTakeoff.Data
         }
 
         // Сохранение аннотации
-        private void SaveAnnotaions(Layer layer)
+        private void SaveAnnotations(Layer layer)
         {
             // Сохранение аннотаций для слоя
             foreach (var group in layer.Groups)
             {
-                SaveAnnotaion(group.GetDefaultDrawItem(), group.GuidGroupDrawItem, true);
-                foreach (var drawItem in group.DrawItems) SaveAnnotaion(drawItem, group.GuidGroupDrawItem);
+                SaveAnnotation(group.GetDefaultDrawItem(), group.GuidGroupDrawItem, true);
+                foreach (var drawItem in group.DrawItems) SaveAnnotation(drawItem, group.GuidGroupDrawItem);
             }
         }
 
         // Метод для вставки данных об аннотации в базу данных
-        private void SaveAnnotaion(DrawItem drawItem, System.Guid groupGuid, bool IsDefault = false)
+        private void SaveAnnotation(DrawItem drawItem, System.Guid groupGuid, bool IsDefault = false)
         {
             using var drawItems_cmd = new SQLiteCommand(insertAnnotationCommandText, connection);
             drawItems_cmd.Prepare();

@@ -421,9 +421,9 @@ namespace EasyPdfTakeoff.Views
 
         private void CaptureNewArea()
         {
-            if (MyCanvus.Children.Count > 0)
+            if (MyCanvas.Children.Count > 0)
             {
-                SelectionArea Borderline = (SelectionArea)MyCanvus.Children[0];
+                SelectionArea Borderline = (SelectionArea)MyCanvas.Children[0];
 
                 // Get the control's position relative to its parent
                 Point controlPosition = new Point();
@@ -440,9 +440,9 @@ namespace EasyPdfTakeoff.Views
                 int relativeY = (int)Math.Round(parentScreenPosition.Y - controlPosition.Y);
                 int width = (int)Math.Round(Borderline.MyGrid.Width);
                 int height = (int)Math.Round(Borderline.MyGrid.Height);
-                //Remove Selection Area Canvus
-                MyCanvus.Visibility = Visibility.Hidden;
-                MyCanvus.Children.Remove(Borderline);
+                //Remove Selection Area Canvas
+                MyCanvas.Visibility = Visibility.Hidden;
+                MyCanvas.Children.Remove(Borderline);
 
                 CaptureRegion(relativeX, relativeY, width, height);
             }
@@ -468,27 +468,27 @@ namespace EasyPdfTakeoff.Views
                     IsSelectionActive = true;
                     Button_CreateBlock.IsEnabled = false;
                     Description = getDescription.NameLayer;
-                    MyCanvus.Visibility = Visibility.Visible;
+                    MyCanvas.Visibility = Visibility.Visible;
                     Button_CreateScreenshot.Content = "Finish";
                 }
             }
-            else if (Mode == "Screenshot" && MyCanvus.Children.Count > 0)
+            else if (Mode == "Screenshot" && MyCanvas.Children.Count > 0)
             {
                 //Store Rectangle Area its maths.
 
-                SelectionArea Borderline = (SelectionArea)MyCanvus.Children[0];
+                SelectionArea Borderline = (SelectionArea)MyCanvas.Children[0];
 
                 // Get the control's position relative to its parent
                 double controlX = Canvas.GetLeft(Borderline);
                 double controlY = Canvas.GetTop(Borderline);
 
-                MyCanvus.Children.Clear();
+                MyCanvas.Children.Clear();
 
-                SelectionArea newBorderline = new SelectionArea(MyCanvus);
+                SelectionArea newBorderline = new SelectionArea(MyCanvas);
                 newBorderline.MyGrid.Width = Borderline.MyGrid.Width;
                 newBorderline.MyGrid.Height = Borderline.MyGrid.Height;
                 newBorderline.Border.Opacity = 0;
-                MyCanvus.Children.Add(newBorderline);
+                MyCanvas.Children.Add(newBorderline);
                 Canvas.SetLeft(newBorderline, controlX);
                 Canvas.SetTop(newBorderline, controlY);
 
@@ -518,27 +518,27 @@ namespace EasyPdfTakeoff.Views
                     IsSelectionActive = true;
                     Button_CreateScreenshot.IsEnabled = false;
                     Description = getDescription.NameLayer;
-                    MyCanvus.Visibility = Visibility.Visible;
+                    MyCanvas.Visibility = Visibility.Visible;
                     Button_CreateBlock.Content = "Finish";
                 }
             }
-            else if (Mode == "Block" && MyCanvus.Children.Count > 0)
+            else if (Mode == "Block" && MyCanvas.Children.Count > 0)
             {
                 //Store Rectangle Area its maths.
 
-                SelectionArea Borderline = (SelectionArea)MyCanvus.Children[0];
+                SelectionArea Borderline = (SelectionArea)MyCanvas.Children[0];
 
                 // Get the control's position relative to its parent
                 double controlX = Canvas.GetLeft(Borderline);
                 double controlY = Canvas.GetTop(Borderline);
 
-                MyCanvus.Children.Clear();
+                MyCanvas.Children.Clear();
 
-                SelectionArea newBorderline = new SelectionArea(MyCanvus);
+                SelectionArea newBorderline = new SelectionArea(MyCanvas);
                 newBorderline.MyGrid.Width = Borderline.MyGrid.Width;
                 newBorderline.MyGrid.Height = Borderline.MyGrid.Height;
                 newBorderline.Border.Opacity = 0;
-                MyCanvus.Children.Add(newBorderline);
+                MyCanvas.Children.Add(newBorderline);
                 Canvas.SetLeft(newBorderline, controlX);
                 Canvas.SetTop(newBorderline, controlY);
 
@@ -564,26 +564,26 @@ namespace EasyPdfTakeoff.Views
             SelectedBlockItem = (BlockDisplay)BlockListbox.SelectedItem;
         }
 
-        private void MyCanvus_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void MyCanvas_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // First, check if the Canvas is visible and no child is yet added
-            if (MyCanvus.Visibility == Visibility.Visible && MyCanvus.Children.Count == 0)
+            if (MyCanvas.Visibility == Visibility.Visible && MyCanvas.Children.Count == 0)
             {
                 // Get the current click position
-                Point clickPosition = e.GetPosition(MyCanvus);
+                Point clickPosition = e.GetPosition(MyCanvas);
 
                 // Create a new SelectionArea at that position
-                SelectionArea selectionArea = new SelectionArea(MyCanvus);
+                SelectionArea selectionArea = new SelectionArea(MyCanvas);
 
                 // Set the MyParent (if needed by your custom control)
-                selectionArea.MyParent = MyCanvus;
+                selectionArea.MyParent = MyCanvas;
 
                 // Set the Canvas.Left and Canvas.Top to ensure the area's top-left corner is at the click point
                 Canvas.SetLeft(selectionArea, clickPosition.X);
                 Canvas.SetTop(selectionArea, clickPosition.Y);
 
                 // Add the SelectionArea as a child
-                MyCanvus.Children.Add(selectionArea);
+                MyCanvas.Children.Add(selectionArea);
             }
         }
 

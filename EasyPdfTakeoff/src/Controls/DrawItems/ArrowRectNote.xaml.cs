@@ -191,7 +191,7 @@ namespace EasyPdfTakeoff.Controls.DrawItems
             double minLength = int.MaxValue;
             for (int i = 1; i < 9; i++)
             {
-                double currentLength = MathGeometry.GetLenght(Points[0], Points[i]);
+                double currentLength = MathGeometry.GetLength(Points[0], Points[i]);
 
                 if (currentLength < minLength)
                 {
