@@ -56,9 +56,9 @@ namespace EasyPdfTakeoff.Controls
 
         private void TextSizeChanged()
         {
-            double temp = OpacityBackground;
+            double opacity = OpacityBackground;
             RenderImageAndText();
-            OpacityBackground = temp;
+            OpacityBackground = opacity;
             OnPropertyChanged("TextSize");
         }
 
@@ -159,10 +159,10 @@ namespace EasyPdfTakeoff.Controls
                     MinHeight = extend;
                 }
 
-                double CanvasTop = (Points[2].X + Points[6].X) / 2 - actualWidth / 2;
-                double CanvasLeft = (Points[4].Y + Points[0].Y) / 2 - actualHeight / 2;
-                Canvas.SetTop(textBlock, CanvasLeft);
-                Canvas.SetLeft(textBlock, CanvasTop);
+                double canvasLeft = (Points[2].X + Points[6].X) / 2 - actualWidth / 2;
+                double canvasTop = (Points[4].Y + Points[0].Y) / 2 - actualHeight / 2;
+                Canvas.SetTop(textBlock, canvasTop);
+                Canvas.SetLeft(textBlock, canvasLeft);
             }
         }
 
@@ -199,73 +199,73 @@ namespace EasyPdfTakeoff.Controls
 
         public override void MovePoint(double offsetX, double offsetY)
         {
-            List<int> left = new List<int>();
-            List<int> right = new List<int>();
-            List<int> top = new List<int>();
-            List<int> bottom = new List<int>();
+            List<int> indexesY = new List<int>();
+            List<int> halfIndexesY = new List<int>();
+            List<int> indexesX = new List<int>();
+            List<int> halfIndexesX = new List<int>();
             switch (indexMovePoint)
             {
                 case 0:
-                    left.AddRange(new List<int> { 0, 1, 7 });
-                    right.AddRange(new List<int> { 2, 6 });
+                    indexesY.AddRange(new List<int> { 0, 1, 7 });
+                    halfIndexesY.AddRange(new List<int> { 2, 6 });
                     break;
                 case 1:
-                    left.AddRange(new List<int> { 0, 1, 7 });
-                    right.AddRange(new List<int> { 2, 6 });
-                    top.AddRange(new List<int> { 1, 2, 3 });
-                    bottom.AddRange(new List<int> { 0, 4 });
+                    indexesY.AddRange(new List<int> { 0, 1, 7 });
+                    halfIndexesY.AddRange(new List<int> { 2, 6 });
+                    indexesX.AddRange(new List<int> { 1, 2, 3 });
+                    halfIndexesX.AddRange(new List<int> { 0, 4 });
                     break;
                 case 2:
-                    top.AddRange(new List<int> { 1, 2, 3 });
-                    bottom.AddRange(new List<int> { 0, 4 });
+                    indexesX.AddRange(new List<int> { 1, 2, 3 });
+                    halfIndexesX.AddRange(new List<int> { 0, 4 });
                     break;
                 case 3:
-                    top.AddRange(new List<int> { 1, 2, 3 });
-                    bottom.AddRange(new List<int> { 0, 4 });
-                    right.AddRange(new List<int> { 3, 4, 5 });
-                    left.AddRange(new List<int> { 2, 6 });
+                    indexesX.AddRange(new List<int> { 1, 2, 3 });
+                    halfIndexesX.AddRange(new List<int> { 0, 4 });
+                    halfIndexesY.AddRange(new List<int> { 3, 4, 5 });
+                    indexesY.AddRange(new List<int> { 2, 6 });
                     break;
                 case 4:
-                    right.AddRange(new List<int> { 3, 4, 5 });
-                    left.AddRange(new List<int> { 2, 6 });
+                    halfIndexesY.AddRange(new List<int> { 3, 4, 5 });
+                    indexesY.AddRange(new List<int> { 2, 6 });
                     break;
                 case 5:
-                    right.AddRange(new List<int> { 3, 4, 5 });
-                    left.AddRange(new List<int> { 2, 6 });
-                    top.AddRange(new List<int> { 5, 6, 7 });
-                    bottom.AddRange(new List<int> { 0, 4 });
+                    halfIndexesY.AddRange(new List<int> { 3, 4, 5 });
+                    indexesY.AddRange(new List<int> { 2, 6 });
+                    indexesX.AddRange(new List<int> { 5, 6, 7 });
+                    halfIndexesX.AddRange(new List<int> { 0, 4 });
                     break;
                 case 6:
-                    top.AddRange(new List<int> { 5, 6, 7 });
-                    bottom.AddRange(new List<int> { 0, 4 });
+                    indexesX.AddRange(new List<int> { 5, 6, 7 });
+                    halfIndexesX.AddRange(new List<int> { 0, 4 });
                     break;
                 case 7:
-                    top.AddRange(new List<int> { 5, 6, 7 });
-                    bottom.AddRange(new List<int> { 0, 4 });
-                    left.AddRange(new List<int> { 0, 1, 7 });
-                    right.AddRange(new List<int> { 2, 6 });
+                    indexesX.AddRange(new List<int> { 5, 6, 7 });
+                    halfIndexesX.AddRange(new List<int> { 0, 4 });
+                    indexesY.AddRange(new List<int> { 0, 1, 7 });
+                    halfIndexesY.AddRange(new List<int> { 2, 6 });
                     break;
                 default:
                     break;
             }
-            for (int i = 0; i < left.Count; i++)
+            for (int i = 0; i < indexesY.Count; i++)
             {
-                Points[left[i]] = new Point(Points[left[i]].X, Points[left[i]].Y + offsetY);
+                Points[indexesY[i]] = new Point(Points[indexesY[i]].X, Points[indexesY[i]].Y + offsetY);
             }
 
-            for (int i = 0; i < top.Count; i++)
+            for (int i = 0; i < indexesX.Count; i++)
             {
-                Points[top[i]] = new Point(Points[top[i]].X + offsetX, Points[top[i]].Y);
+                Points[indexesX[i]] = new Point(Points[indexesX[i]].X + offsetX, Points[indexesX[i]].Y);
             }
 
-            for (int i = 0; i < right.Count; i++)
+            for (int i = 0; i < halfIndexesY.Count; i++)
             {
-                Points[right[i]] = new Point(Points[right[i]].X, Points[right[i]].Y + offsetY / 2);
+                Points[halfIndexesY[i]] = new Point(Points[halfIndexesY[i]].X, Points[halfIndexesY[i]].Y + offsetY / 2);
             }
 
-            for (int i = 0; i < bottom.Count; i++)
+            for (int i = 0; i < halfIndexesX.Count; i++)
             {
-                Points[bottom[i]] = new Point(Points[bottom[i]].X + offsetX / 2, Points[bottom[i]].Y);
+                Points[halfIndexesX[i]] = new Point(Points[halfIndexesX[i]].X + offsetX / 2, Points[halfIndexesX[i]].Y);
             }
 
             RenderImageAndText();

@@ -37,12 +37,12 @@ namespace EasyPdfTakeoff.Controls
             }
             if (inchesPerSubDivide > 53)
             {
-                double g = 1;
-                while (inchesPerSubDivide / g > 53)
+                double parts = 1;
+                while (inchesPerSubDivide / parts > 53)
                 {
-                    g++;
+                    parts++;
                 }
-                return inchesPerSubDivide / g;
+                return inchesPerSubDivide / parts;
             }
             else return 53;
         }

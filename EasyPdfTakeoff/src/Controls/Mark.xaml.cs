@@ -173,13 +173,13 @@ namespace EasyPdfTakeoff.Controls
 
         public override DrawItem Clone()
         {
-            Mark line = new Mark()
+            Mark mark = new Mark()
             {
                 NameDrawItem = NameDrawItem,
                 ColorDrawItem = ColorDrawItem,
                 Comment = Comment,
             };
-            return line;
+            return mark;
         }
 
         public override Geometry GetGeometry()

@@ -437,14 +437,14 @@ namespace EasyPdfTakeoff.Controls
             }
 
             //округляем вверх для того чтоб правильно разделить текстбоксы
-            var different = (int)(length / realOnePart);
+            var countText = (int)(length / realOnePart);
 
-            different = different < 2 ? 0 : different;
+            countText = countText < 2 ? 0 : countText;
 
             //добавляем текстбоксы с размерами, если не хватает для режима разбиения
-            if (different > subDivideTextBoxes.Count)
+            if (countText > subDivideTextBoxes.Count)
             {
-                for (int i = subDivideTextBoxes.Count; i < different; i++)
+                for (int i = subDivideTextBoxes.Count; i < countText; i++)
                 {
                     subDivideTextBoxes.Add(GetDefaultTextBoxSide());
                     subDivideTextBoxes[i].BorderThickness = new Thickness(0);
@@ -453,20 +453,20 @@ namespace EasyPdfTakeoff.Controls
                 }
             }
             //удаляем текстбоксы с размерами, если не хватает для режима разбиения
-            if (different < subDivideTextBoxes.Count)
+            if (countText < subDivideTextBoxes.Count)
             {
-                for (int i = different; i < subDivideTextBoxes.Count;)
+                for (int i = countText; i < subDivideTextBoxes.Count;)
                 {
                     canvas.Children.Remove(subDivideTextBoxes[i]);
                     subDivideTextBoxes.Remove(subDivideTextBoxes[i]);
                 }
             }
 
-            different = different > 0 ? different -= 1 : 1;
+            countText = countText > 0 ? countText -= 1 : 1;
 
-            if (different > subDivideLines.Count)//если линий разделения меньше чем текстбоксов то добавляем недостающие
+            if (countText > subDivideLines.Count)//если линий разделения меньше чем текстбоксов то добавляем недостающие
             {
-                for (int i = subDivideLines.Count; i < different; i++)
+                for (int i = subDivideLines.Count; i < countText; i++)
                 {
                     subDivideLines.Add(new System.Windows.Shapes.Line()
                     {
@@ -476,9 +476,9 @@ namespace EasyPdfTakeoff.Controls
                     canvas.Children.Add(subDivideLines[i]);
                 }
             }
-            if (different < subDivideLines.Count)
+            if (countText < subDivideLines.Count)
             {
-                for (int i = different; i < subDivideLines.Count;)
+                for (int i = countText; i < subDivideLines.Count;)
                 {
                     canvas.Children.Remove(subDivideLines[i]);
                     subDivideLines.Remove(subDivideLines[i]);

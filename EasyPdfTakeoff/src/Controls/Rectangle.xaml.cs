@@ -106,19 +106,19 @@ namespace EasyPdfTakeoff.Controls
 
 			foreach (var side in SizeSides)
 			{
-				double sideSymbol = 0;
+				double scaledSide = 0;
 
 				if (index >= Points.Count)
 				{
-					sideSymbol = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[--index]));
-					side.Text = $"{sideSymbol} {ScaleTool.GetCurrentScaleSymbol()}";
-					length += sideSymbol;
+					scaledSide = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[--index]));
+					side.Text = $"{scaledSide} {ScaleTool.GetCurrentScaleSymbol()}";
+					length += scaledSide;
 					break;
 				}
 
-				sideSymbol = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[index - 1], Points[index]));
-				side.Text = $"{sideSymbol} {ScaleTool.GetCurrentScaleSymbol()}";
-				length += sideSymbol;
+				scaledSide = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[index - 1], Points[index]));
+				side.Text = $"{scaledSide} {ScaleTool.GetCurrentScaleSymbol()}";
+				length += scaledSide;
 				index++;
 			}
 

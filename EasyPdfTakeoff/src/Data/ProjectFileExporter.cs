@@ -156,26 +156,26 @@ namespace EasyPdfTakeoff.Data
         // Метод для удаления всех записей из таблиц
         private void DeleteAllRecords()
         {
-            using var deleteCmd = new SQLiteCommand("DELETE FROM Project", connection);
-            deleteCmd.ExecuteNonQuery();
+            using var deleteProjectCmd = new SQLiteCommand("DELETE FROM Project", connection);
+            deleteProjectCmd.ExecuteNonQuery();
 
-            using var deleteCmd2 = new SQLiteCommand("DELETE FROM Plans", connection);
-            deleteCmd2.ExecuteNonQuery();
+            using var deletePlansCmd = new SQLiteCommand("DELETE FROM Plans", connection);
+            deletePlansCmd.ExecuteNonQuery();
 
-            using var deleteCmd3 = new SQLiteCommand("DELETE FROM Layers", connection);
-            deleteCmd3.ExecuteNonQuery();
+            using var deleteLayersCmd = new SQLiteCommand("DELETE FROM Layers", connection);
+            deleteLayersCmd.ExecuteNonQuery();
 
-            using var deleteCmd5 = new SQLiteCommand("DELETE FROM DrawItems", connection);
-            deleteCmd5.ExecuteNonQuery();
+            using var deleteDrawItemsCmd = new SQLiteCommand("DELETE FROM DrawItems", connection);
+            deleteDrawItemsCmd.ExecuteNonQuery();
 
-            using var deleteCmd7 = new SQLiteCommand("DELETE FROM Groups", connection);
-            deleteCmd7.ExecuteNonQuery();
+            using var deleteGroupsCmd = new SQLiteCommand("DELETE FROM Groups", connection);
+            deleteGroupsCmd.ExecuteNonQuery();
 
-            using var deleteCmd8 = new SQLiteCommand("DELETE FROM Bookmarks", connection);
-            deleteCmd8.ExecuteNonQuery();
+            using var deleteBookmarksCmd = new SQLiteCommand("DELETE FROM Bookmarks", connection);
+            deleteBookmarksCmd.ExecuteNonQuery();
 
-            using var deleteCmd9 = new SQLiteCommand("DELETE FROM Annotations", connection);
-            deleteCmd9.ExecuteNonQuery();
+            using var deleteAnnotationsCmd = new SQLiteCommand("DELETE FROM Annotations", connection);
+            deleteAnnotationsCmd.ExecuteNonQuery();
         }
 
         // Метод для вставки данных о проекте в базу данных

@@ -37,7 +37,7 @@ namespace EasyPdfTakeoff.Data
             using SQLiteConnection projectConnection = connection;
             connection.Open();
             currentProject = new Project();
-            string nameFolder;
+            string savedFileName;
             using (SQLiteCommand command = new SQLiteCommand(SelectProjectTableCommandText, connection))
             {
                 using (SQLiteDataReader dataReader = command.ExecuteReader())
@@ -59,8 +59,8 @@ namespace EasyPdfTakeoff.Data
                     dataReader.Close();
                 }
             }
-            nameFolder = currentProject.PathFolder + "\\" + currentProject.Name + " [V2.1].apdf";
-            if (nameFolder != fileName)
+            savedFileName = currentProject.PathFolder + "\\" + currentProject.Name + " [V2.1].apdf";
+            if (savedFileName != fileName)
             {
                 string fullPath = fileName;
                 string directoryPath = System.IO.Path.GetDirectoryName(fullPath);

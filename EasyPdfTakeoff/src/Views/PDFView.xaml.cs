@@ -51,7 +51,7 @@ namespace EasyPdfTakeoff.Views
 
         public BlockViewModel blockViewModel;
         private PageNavigationItem PageNav;
-        private PdfLoadedDocument yi;
+        private PdfLoadedDocument loadedDocument;
         private PdfSquareAnnotation Square;
         private System.Drawing.RectangleF bounds;
         private String Mode { get; set; } = "";
@@ -64,7 +64,7 @@ namespace EasyPdfTakeoff.Views
             InitializeComponent();
 
             PDFViewer.RenderingEngine = PdfRenderingEngine.Pdfium;
-            yi = PDFViewer.LoadedDocument;
+            loadedDocument = PDFViewer.LoadedDocument;
             PageNav = pageNav;
 
             blockViewModel = new BlockViewModel();
@@ -97,12 +97,12 @@ namespace EasyPdfTakeoff.Views
         public void ImportBlocks()
         {
 			string filePath = "Blocks.json";
-            string filePath2 = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Blocks");
-            filePath = System.IO.Path.Combine(filePath2, "Blocks.json");
+            string blocksFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Blocks");
+            filePath = System.IO.Path.Combine(blocksFolder, "Blocks.json");
 
-			if (!System.IO.Directory.Exists(filePath2))
+			if (!System.IO.Directory.Exists(blocksFolder))
             {
-                System.IO.Directory.CreateDirectory(filePath2);
+                System.IO.Directory.CreateDirectory(blocksFolder);
             }
 
             if (!System.IO.File.Exists(filePath))
@@ -119,7 +119,7 @@ namespace EasyPdfTakeoff.Views
                     //haal image op en zet het in de bitmap
                     foreach (BlockDisplay block in blockViewModel.BlockList)
                     {
-                        string locationCombinedPath = System.IO.Path.Combine(filePath2, block.Location);
+                        string locationCombinedPath = System.IO.Path.Combine(blocksFolder, block.Location);
                         block.Bitmap = new System.Drawing.Bitmap(locationCombinedPath);
 						// Convert the System.Drawing.Bitmap to a WPF ImageSource (BitmapImage)
 						BitmapImage imageSource = new BitmapImage();

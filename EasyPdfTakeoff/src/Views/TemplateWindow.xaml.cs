@@ -18,7 +18,7 @@ namespace EasyPdfTakeoff.Views
     /// </summary>
     public partial class TemplateWindow : Window
     {
-        private ToolboxViewModel mainWindow;
+        private ToolboxViewModel toolboxViewModel;
         private ObservableCollection<TemplateGroup> templateGroups;
         private ObservableCollection<TemplateItem> templateItems;
 
@@ -26,25 +26,25 @@ namespace EasyPdfTakeoff.Views
         {
             InitializeComponent();
 
-            mainWindow = new ToolboxViewModel();
-            mainWindow.ImportTemplates();
+            toolboxViewModel = new ToolboxViewModel();
+            toolboxViewModel.ImportTemplates();
             GroupNameTextbox.Text = "";
             GroupDescriptionTextbox.Text = "";
-            templateGroups = mainWindow.TemplateGroups;
-            templateItems = mainWindow.TemplateItems;
-            GroupListBox.ItemsSource = mainWindow.TemplateGroups;
+            templateGroups = toolboxViewModel.TemplateGroups;
+            templateItems = toolboxViewModel.TemplateItems;
+            GroupListBox.ItemsSource = toolboxViewModel.TemplateGroups;
             GroupListBox.DisplayMemberPath = "NameGroup";
-            mainWindow.SelectedTemplateItem = null;
-            mainWindow.SelectedTemplateGroup = null;
+            toolboxViewModel.SelectedTemplateItem = null;
+            toolboxViewModel.SelectedTemplateGroup = null;
         }
 
         private void ColorPicker_SelectedColorChanged(object sender, RoutedPropertyChangedEventArgs<Color?> e)
         {
-            if (mainWindow != null)
+            if (toolboxViewModel != null)
             {
-                if (mainWindow.SelectedTemplateItem != null)
+                if (toolboxViewModel.SelectedTemplateItem != null)
                 {
-                    mainWindow.SelectedTemplateItem.Color = ColorPicker.SelectedColor.ToString();
+                    toolboxViewModel.SelectedTemplateItem.Color = ColorPicker.SelectedColor.ToString();
                 }
             }
         }
@@ -52,18 +52,18 @@ namespace EasyPdfTakeoff.Views
         private void GroupListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Debug.WriteLine( ( (TemplateGroup)GroupListBox.SelectedItem )?.GuidGroup);
-            mainWindow.SelectedTemplateGroup = (TemplateGroup)GroupListBox.SelectedItem;
-            mainWindow.SelectedTemplateItem = null;
+            toolboxViewModel.SelectedTemplateGroup = (TemplateGroup)GroupListBox.SelectedItem;
+            toolboxViewModel.SelectedTemplateItem = null;
             ItemListBox.ItemsSource = null;
 
-            GroupNameTextbox.DataContext = mainWindow.SelectedTemplateGroup;
-            GroupDescriptionTextbox.DataContext = mainWindow.SelectedTemplateGroup;
+            GroupNameTextbox.DataContext = toolboxViewModel.SelectedTemplateGroup;
+            GroupDescriptionTextbox.DataContext = toolboxViewModel.SelectedTemplateGroup;
 
-            if (mainWindow.TemplateItems != null)
+            if (toolboxViewModel.TemplateItems != null)
             {
-                if (mainWindow.SelectedTemplateGroup != null)
+                if (toolboxViewModel.SelectedTemplateGroup != null)
                 {
-                    var tempItems = mainWindow.TemplateItems.Where(c => c.GuidGroup == mainWindow.SelectedTemplateGroup.GuidGroup).ToList();
+                    var tempItems = toolboxViewModel.TemplateItems.Where(c => c.GuidGroup == toolboxViewModel.SelectedTemplateGroup.GuidGroup).ToList();
                     if (tempItems.Count > 0)
                     {
                         ItemListBox.ItemsSource = null;
@@ -73,12 +73,12 @@ namespace EasyPdfTakeoff.Views
                     else
                     {
                         ItemListBox.ItemsSource = null;
-                        mainWindow.SelectedTemplateItem = null;
+                        toolboxViewModel.SelectedTemplateItem = null;
                     }
                 }
             }
 
-            if (mainWindow.SelectedTemplateGroup != null)
+            if (toolboxViewModel.SelectedTemplateGroup != null)
             {
                 ItemNameTextbox.IsEnabled = true;
                 ItemCommentTextbox.IsEnabled = true;
@@ -102,7 +102,7 @@ namespace EasyPdfTakeoff.Views
         private void AddGroupButton_Click(object sender, RoutedEventArgs e)
         {
             ItemListBox.ItemsSource = null;
-            mainWindow.SelectedTemplateItem = null;
+            toolboxViewModel.SelectedTemplateItem = null;
 
             if (templateGroups.Where(c => c.NameGroup == GroupNameTextbox.Text).Count() == 0 && GroupNameTextbox.Text != "")
             {
@@ -112,7 +112,7 @@ namespace EasyPdfTakeoff.Views
                 tempGroup.NameGroup = GroupNameTextbox.Text;
 
                 templateGroups.Add(tempGroup);
-                mainWindow.SelectedTemplateGroup = tempGroup;
+                toolboxViewModel.SelectedTemplateGroup = tempGroup;
 
                 GroupNameTextbox.Text = "";
                 GroupDescriptionTextbox.Text = "";
@@ -127,7 +127,7 @@ namespace EasyPdfTakeoff.Views
         {
             GroupNameTextbox.DataContext = null;
             GroupDescriptionTextbox.DataContext = null;
-            mainWindow.SelectedTemplateGroup = null;
+            toolboxViewModel.SelectedTemplateGroup = null;
 
             GroupNameTextbox.Text = "";
             GroupDescriptionTextbox.Text = "";
@@ -137,38 +137,38 @@ namespace EasyPdfTakeoff.Views
         {
             GroupNameTextbox.DataContext = null;
             GroupDescriptionTextbox.DataContext = null;
-            mainWindow.SelectedTemplateItem = null;
+            toolboxViewModel.SelectedTemplateItem = null;
             ItemListBox.ItemsSource = null;
 
 
             //Gets all the items again
             //Used to select and delete based on the active group
-            if (mainWindow.SelectedTemplateGroup != null)
+            if (toolboxViewModel.SelectedTemplateGroup != null)
             {
-                var tempItems = mainWindow.TemplateItems.Where(c => c.GuidGroup == mainWindow.SelectedTemplateGroup.GuidGroup).ToList();
+                var tempItems = toolboxViewModel.TemplateItems.Where(c => c.GuidGroup == toolboxViewModel.SelectedTemplateGroup.GuidGroup).ToList();
                 if( tempItems.Count > 0)
                 {
                     foreach ( var item in tempItems)
                     {
-                        mainWindow.TemplateItems.Remove(item);
+                        toolboxViewModel.TemplateItems.Remove(item);
                     }
                 }
             }
 
-            templateGroups.Remove(mainWindow.SelectedTemplateGroup);
+            templateGroups.Remove(toolboxViewModel.SelectedTemplateGroup);
 
-            mainWindow.SelectedTemplateGroup = null;
+            toolboxViewModel.SelectedTemplateGroup = null;
             GroupNameTextbox.Text = "";
             GroupDescriptionTextbox.Text = "";
         }
 
         private void AddItemButton_Click(object sender, RoutedEventArgs e)
         {
-            if (mainWindow.SelectedTemplateGroup != null)
+            if (toolboxViewModel.SelectedTemplateGroup != null)
             {
                 //Gets all the items again
                 //Used to compare and make sure names aren't duplicated in group
-                var tempItems = mainWindow.TemplateItems.Where(c => c.GuidGroup == mainWindow.SelectedTemplateGroup.GuidGroup).ToList();
+                var tempItems = toolboxViewModel.TemplateItems.Where(c => c.GuidGroup == toolboxViewModel.SelectedTemplateGroup.GuidGroup).ToList();
 
                 if (tempItems.Where(c => c.Name == ItemNameTextbox.Text).Count() == 0)
                 {
@@ -195,26 +195,26 @@ namespace EasyPdfTakeoff.Views
                         tempItem.Cost = 0f;
                     }
 
-                    tempItem.GuidGroup = mainWindow.SelectedTemplateGroup.GuidGroup; //REQUIRED TO COMPARE IN THE GROUP
+                    tempItem.GuidGroup = toolboxViewModel.SelectedTemplateGroup.GuidGroup; //REQUIRED TO COMPARE IN THE GROUP
 
-                    mainWindow.TemplateItems.Add(tempItem);
+                    toolboxViewModel.TemplateItems.Add(tempItem);
 
                     //Gets all the items again
                     //Used to select based on the group
-                    tempItems = mainWindow.TemplateItems.Where(c => c.GuidGroup == mainWindow.SelectedTemplateGroup.GuidGroup).ToList();
+                    tempItems = toolboxViewModel.TemplateItems.Where(c => c.GuidGroup == toolboxViewModel.SelectedTemplateGroup.GuidGroup).ToList();
                     if (tempItems.Count > 0)
                     {
                         ItemListBox.ItemsSource = null;
                         ItemListBox.ItemsSource = tempItems;
                         ItemListBox.DisplayMemberPath = "Name";
-                        mainWindow.SelectedTemplateItem = null;
+                        toolboxViewModel.SelectedTemplateItem = null;
                         ItemNameTextbox.DataContext = null;
                         ItemCommentTextbox.DataContext = null;
                         ItemTypeComboBox.Text = "Polyline";//Set to default
                         SellPriceTextbox.DataContext = null;
                         ItemCostTextbox.DataContext = null;
 
-                        mainWindow.SelectedTemplateItem = null;
+                        toolboxViewModel.SelectedTemplateItem = null;
                         ItemNameTextbox.Text = "";
                         ItemCommentTextbox.Text = "";
                         SellPriceTextbox.Text = "";
@@ -234,27 +234,27 @@ namespace EasyPdfTakeoff.Views
 
         private void ItemListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            mainWindow.SelectedTemplateItem = (TemplateItem)ItemListBox.SelectedItem;
-            ItemNameTextbox.DataContext = mainWindow.SelectedTemplateItem;
-            ItemCommentTextbox.DataContext = mainWindow.SelectedTemplateItem;
+            toolboxViewModel.SelectedTemplateItem = (TemplateItem)ItemListBox.SelectedItem;
+            ItemNameTextbox.DataContext = toolboxViewModel.SelectedTemplateItem;
+            ItemCommentTextbox.DataContext = toolboxViewModel.SelectedTemplateItem;
 
-            if (mainWindow.SelectedTemplateItem == null)
+            if (toolboxViewModel.SelectedTemplateItem == null)
             {
                 ItemTypeComboBox.Text = "Polyline";
             }
             else
             {
-                ItemTypeComboBox.Text = mainWindow.SelectedTemplateItem.TypeObject;
+                ItemTypeComboBox.Text = toolboxViewModel.SelectedTemplateItem.TypeObject;
             }
 
-            SellPriceTextbox.DataContext = mainWindow.SelectedTemplateItem;
-            ItemCostTextbox.DataContext = mainWindow.SelectedTemplateItem;
+            SellPriceTextbox.DataContext = toolboxViewModel.SelectedTemplateItem;
+            ItemCostTextbox.DataContext = toolboxViewModel.SelectedTemplateItem;
 
-            if (mainWindow != null)
+            if (toolboxViewModel != null)
             {
-                if (mainWindow.SelectedTemplateItem != null)
+                if (toolboxViewModel.SelectedTemplateItem != null)
                 {
-                    ColorPicker.SelectedColor = (Color?)ColorConverter.ConvertFromString(mainWindow.SelectedTemplateItem.Color);
+                    ColorPicker.SelectedColor = (Color?)ColorConverter.ConvertFromString(toolboxViewModel.SelectedTemplateItem.Color);
                 }
             }
         }
@@ -267,16 +267,16 @@ namespace EasyPdfTakeoff.Views
             ItemTypeComboBox.Text = "Polyline";
             SellPriceTextbox.DataContext = null;
             ItemCostTextbox.DataContext = null;
-            mainWindow.SelectedTemplateItem = null;
+            toolboxViewModel.SelectedTemplateItem = null;
         }
 
         private void ItemTypeComboBox_DropDownClosed(object sender, EventArgs e)
         {
-            if (mainWindow != null)
+            if (toolboxViewModel != null)
             {
-                if (mainWindow.SelectedTemplateItem != null)
+                if (toolboxViewModel.SelectedTemplateItem != null)
                 {
-                    mainWindow.SelectedTemplateItem.TypeObject = ItemTypeComboBox.Text.ToString();
+                    toolboxViewModel.SelectedTemplateItem.TypeObject = ItemTypeComboBox.Text.ToString();
                     ((TemplateItem)ItemListBox.SelectedItem).TypeObject = ItemTypeComboBox.Text.ToString();
                 }
             }
@@ -285,8 +285,8 @@ namespace EasyPdfTakeoff.Views
 
         private void RemoveItemButton_Click(object sender, RoutedEventArgs e)
         {
-            mainWindow.TemplateItems.Remove(mainWindow.SelectedTemplateItem);
-            mainWindow.SelectedTemplateItem = null;
+            toolboxViewModel.TemplateItems.Remove(toolboxViewModel.SelectedTemplateItem);
+            toolboxViewModel.SelectedTemplateItem = null;
             ItemNameTextbox.DataContext = null;
             ItemCommentTextbox.DataContext = null;
             ItemTypeComboBox.DataContext = null;
@@ -294,11 +294,11 @@ namespace EasyPdfTakeoff.Views
             SellPriceTextbox.DataContext = null;
             ItemCostTextbox.DataContext = null;
 
-            if (mainWindow.SelectedTemplateGroup != null)
+            if (toolboxViewModel.SelectedTemplateGroup != null)
             {
                 //Gets all the items again
                 //Used to select based on the group
-                var tempItems = mainWindow.TemplateItems.Where(c => c.GuidGroup == mainWindow.SelectedTemplateGroup.GuidGroup).ToList();
+                var tempItems = toolboxViewModel.TemplateItems.Where(c => c.GuidGroup == toolboxViewModel.SelectedTemplateGroup.GuidGroup).ToList();
                 ItemListBox.ItemsSource = tempItems;
                 ItemListBox.DisplayMemberPath = "Name";
             }
@@ -306,7 +306,7 @@ namespace EasyPdfTakeoff.Views
 
         private void TemplateManageWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            mainWindow.SaveTemplates();
+            toolboxViewModel.SaveTemplates();
         }
     }
 }

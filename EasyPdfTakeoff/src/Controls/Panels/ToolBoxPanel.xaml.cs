@@ -66,7 +66,7 @@ namespace EasyPdfTakeoff.Controls.Panels
                 }
                 else if(templateItem.TypeObject == "Polyline")
                 {
-                    DrawItem lineRo = new Perimenter
+                    DrawItem polyline = new Perimenter
                     {
                         ColorDrawItem = colorBrush,
                         NameDrawItem = templateItem.Name,
@@ -78,7 +78,7 @@ namespace EasyPdfTakeoff.Controls.Panels
 
                     };
 
-                    currentTab.CreateNewDrawGroup(lineRo);
+                    currentTab.CreateNewDrawGroup(polyline);
                 }
                 else if(templateItem.TypeObject == "Box")
                 {
@@ -97,7 +97,7 @@ namespace EasyPdfTakeoff.Controls.Panels
                 }
                 else if (templateItem.TypeObject == "Area")
                 {
-                    DrawItem arr = new Area
+                    DrawItem area = new Area
                     {
                         ColorDrawItem = colorBrush,
                         NameDrawItem = templateItem.Name,
@@ -108,7 +108,7 @@ namespace EasyPdfTakeoff.Controls.Panels
                         Rate = templateItem.Rate
                     };
 
-                    currentTab.CreateNewDrawGroup(arr);
+                    currentTab.CreateNewDrawGroup(area);
                 }
                 else if (templateItem.TypeObject == "Counter")
                 {
