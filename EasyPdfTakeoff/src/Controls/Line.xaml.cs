@@ -200,7 +200,7 @@ namespace EasyPdfTakeoff.Controls
                 {
                     AddSizeSideTextBox(canvas);
                     SizeSides.Last().MouseRightButtonDown += Line_MouseRightButtonDown;
-                    SizeSides.Last().SetValue(Panel.ZIndexProperty, 2);
+                    SizeSides.Last().SetValue(Panel.ZIndexProperty, (int)DrawItemPriority.Medium);
                 }
                 indexMovePoint = Points.Count - 1;
             }
@@ -273,7 +273,7 @@ namespace EasyPdfTakeoff.Controls
                 inchesPerSubDivide = ScaleTool.ConvertMetrics(ScaleTool.CurrentScaleToolMetric,
                         Core.Enums.ScaleToolMetrics.Imperial_architectural, Dimension);
             }
-            double count = inchesPerSubDivide / (double)this.inchesPerSubDivide;
+            double count = inchesPerSubDivide / this.inchesPerSubDivide;
             for (int i = 0; i < count; i++)
             {
                 subDivideTextBoxes.Add(GetDefaultTextBoxSide());
@@ -291,8 +291,6 @@ namespace EasyPdfTakeoff.Controls
         }
         private void RenderSubDivide()
         {
-            double Dimension = Math.Round(
-                PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[1])), 2);
             this.CheckDifferentLength();
             double x0 = Points[0].X;
             double y0 = Points[0].Y;
@@ -401,8 +399,7 @@ namespace EasyPdfTakeoff.Controls
             if (SizeSides.Count > 0)
             {
                 Dimension = PlanScale.GetScaleSide(MathGeometry.GetLength(Points[0], Points[1]));
-                double newDimension = Dimension;
-                Dimension = newDimension / Math.Cos(SlopeAngle * Math.PI / 180);
+                Dimension /= Math.Cos(SlopeAngle * Math.PI / 180);
                 Dimension *= Multiple;
                 Dimension *= Count;
                 Dimension *= GroupCount;
@@ -422,8 +419,7 @@ namespace EasyPdfTakeoff.Controls
         {
             Pen currentPen = new Pen();
             currentPen.Thickness = Poly.StrokeThickness;
-            bool fillContains = Poly.RenderedGeometry.StrokeContains(currentPen, currentMousePosition);
-            return fillContains;
+            return Poly.RenderedGeometry.StrokeContains(currentPen, currentMousePosition);
         }
         /// <summary>
         /// Отмена действий

@@ -130,8 +130,7 @@ namespace EasyPdfTakeoff.Controls
                 SizeSides.RemoveAt(SizeSides.Count - 1);
             }
 
-            if (SizeSides.Count < 1) { }
-            else
+            if (SizeSides.Count >= 1)
             {
                 canvas.Children.Remove(SizeSides[nIndex - 1]);
                 SizeSides.RemoveAt(nIndex - 1);

@@ -409,10 +409,7 @@ namespace EasyPdfTakeoff.Controls
                 //устанавливаем текстбоксы на полученные координаты
                 DrawItem.CanvasSetPoint(subDivideTextBoxes[i], new Point(derPoint.X, derPoint.Y + 10));
 
-                var lengthTextVariable = realLengthOneTextbox;
-
-                
-                subDivideTextBoxes[i].Text = Math.Round(lengthTextVariable, 2).ToString();
+                subDivideTextBoxes[i].Text = Math.Round(realLengthOneTextbox, 2).ToString();
 
                 //передаем угол в текст бокс для того чтобы он встал на отрезок под нужным углом
                 subDivideTextBoxes[i].RenderTransform = rt;
@@ -462,7 +459,7 @@ namespace EasyPdfTakeoff.Controls
                 }
             }
 
-            countText = countText > 0 ? countText -= 1 : 1;
+            countText = countText > 0 ? countText - 1 : 1;
 
             if (countText > subDivideLines.Count)//если линий разделения меньше чем текстбоксов то добавляем недостающие
             {
@@ -526,8 +523,7 @@ namespace EasyPdfTakeoff.Controls
                 sizeSideCount++;
             }
 
-            double b = Dimension;
-            Dimension = b / Math.Cos(SlopeAngle / (180 / Math.PI));
+            Dimension /= Math.Cos(SlopeAngle / (180 / Math.PI));
             Dimension *= Multiple;
             Dimension *= Count;
             Dimension *= GroupCount;

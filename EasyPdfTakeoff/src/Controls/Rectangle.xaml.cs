@@ -134,7 +134,7 @@ namespace EasyPdfTakeoff.Controls
 				inverOffsetCorrectValue *= -1;
 			}
 
-			Dimension = Dimension > 0 ? Dimension : Dimension = 0.01;
+			Dimension = Dimension > 0 ? Dimension : 0.01;
 			Dimension *= Multiple;
 			Dimension *= Count;
 			Dimension *= GroupCount;

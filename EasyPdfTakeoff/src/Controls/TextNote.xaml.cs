@@ -158,7 +158,7 @@ namespace EasyPdfTakeoff.Controls
                     System.Windows.Media.Brushes.Black,
                     VisualTreeHelper.GetDpi(this).PixelsPerDip);
 
-                (sender as TextBox).RenderSize = new Size(
+                textBox.RenderSize = new Size(
                      formattedText.Width,
                      formattedText.Height);
               
@@ -395,7 +395,7 @@ namespace EasyPdfTakeoff.Controls
                 }
             }
 
-            if (!(currentMinIndex == indexMinLen))
+            if (currentMinIndex != indexMinLen)
             {
                 Point[] pointsCopy = new Point[Points.Count];
                 for (int i = 1; i < Points.Count; i++)
@@ -405,7 +405,7 @@ namespace EasyPdfTakeoff.Controls
 
                 for (int i = indexMinLen, j = 1; j < Points.Count; i++, j++)
                 {
-                    if (!(i < Points.Count))
+                    if (i >= Points.Count)
                         i = 2;
 
                     Points[j] = new Point(pointsCopy[i].X, pointsCopy[i].Y);

@@ -8,7 +8,7 @@ namespace EasyPdfTakeoff.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return ((Visibility)value == Visibility.Visible) ? true : false;
+            return (Visibility)value == Visibility.Visible;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

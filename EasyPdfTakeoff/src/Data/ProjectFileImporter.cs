@@ -37,7 +37,6 @@ namespace EasyPdfTakeoff.Data
             using SQLiteConnection projectConnection = connection;
             connection.Open();
             currentProject = new Project();
-            string savedFileName;
             using (SQLiteCommand command = new SQLiteCommand(SelectProjectTableCommandText, connection))
             {
                 using (SQLiteDataReader dataReader = command.ExecuteReader())
@@ -59,12 +58,11 @@ namespace EasyPdfTakeoff.Data
                     dataReader.Close();
                 }
             }
-            savedFileName = currentProject.PathFolder + "\\" + currentProject.Name + " [V2.1].apdf";
+            string savedFileName = currentProject.PathFolder + "\\" + currentProject.Name + " [V2.1].apdf";
             if (savedFileName != fileName)
             {
-                string fullPath = fileName;
-                string directoryPath = System.IO.Path.GetDirectoryName(fullPath);
-                string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(fullPath).Replace(" [V2.1]", string.Empty);
+                string directoryPath = System.IO.Path.GetDirectoryName(fileName);
+                string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(fileName).Replace(" [V2.1]", string.Empty);
                 currentProject.PathFolder = directoryPath;
                 currentProject.Name = fileNameWithoutExtension;
                 currentProject.OriginalName = fileNameWithoutExtension;
@@ -98,16 +96,14 @@ namespace EasyPdfTakeoff.Data
         }
         public ObservableCollection<PageNavigationItem> LoadPlans()
         {
-            ObservableCollection<PageNavigationItem> Items;
-            Items = new ObservableCollection<PageNavigationItem>();
+            ObservableCollection<PageNavigationItem> Items = new ObservableCollection<PageNavigationItem>();
             using (SQLiteCommand command = new SQLiteCommand("SELECT * FROM Plans", connection))
             {
                 using (SQLiteDataReader dataReader = command.ExecuteReader())
                 {
                     while (dataReader.Read())
                     {
-                        PageNavigationItem item;
-                        item = new PageNavigationItem
+                        PageNavigationItem item = new PageNavigationItem
                         {
                             PlanGuid = Guid.Parse(dataReader["PlanGuid"].ToString()),
                             PlanName = dataReader["PlanName"].ToString(),
@@ -179,7 +175,6 @@ namespace EasyPdfTakeoff.Data
                     GuidLayer = Guid.Parse(LayerReader.GetString(0)),
                     Name = LayerReader.GetString(1)
                 });
-                continue;
             }
             LayerReader.Close();
 
@@ -217,7 +212,6 @@ namespace EasyPdfTakeoff.Data
                     IsFixed = bool.Parse(GroupReader["IsFixed"].ToString())
                 };
                 Groups.Add(group);
-                continue;
             }
             GroupReader.Close();
 
@@ -251,9 +245,8 @@ namespace EasyPdfTakeoff.Data
                 {
                     BookmarkGuid = Guid.Parse(BookmarkReader["BookmarkGuid"].ToString()),
                     BookmarkName = BookmarkReader["BookmarkName"].ToString(),
-                    BookmarkImage = (ImageSource)Utilities.ConvertByteArrayToBitmapImage((byte[])BookmarkReader["BookmarkImage"])
+                    BookmarkImage = Utilities.ConvertByteArrayToBitmapImage((byte[])BookmarkReader["BookmarkImage"])
                 });
-                continue;
             }
             BookmarkReader.Close();
 
@@ -267,8 +260,7 @@ namespace EasyPdfTakeoff.Data
             List<TempAnnotation> TempAnnotations = new List<TempAnnotation>();
             while (annotationReader.Read())
             {
-                TempAnnotation tempAnnotation;
-                tempAnnotation = new TempAnnotation
+                TempAnnotation tempAnnotation = new TempAnnotation
                 {
                     GuidDrawItem = Guid.Parse(annotationReader["GuidDrawItem"].ToString()),
                     NameDrawItem = (annotationReader["NameDrawItem"].ToString()),
@@ -296,7 +288,6 @@ namespace EasyPdfTakeoff.Data
                 }
                 tempAnnotation.Points = pointCollection;
                 TempAnnotations.Add(tempAnnotation);
-                continue;
             }
             annotationReader.Close();
             sQLiteCommand.Dispose();
@@ -304,8 +295,8 @@ namespace EasyPdfTakeoff.Data
             foreach (var TempGroup in TempGroups)
             {
                 GroupDrawItems group = new GroupDrawItems();
-                TempAnnotation annotation = TempGroup.FirstOrDefault(t => t.GuidPlan.ToString() == "00000000-0000-0000-0000-000000000000");
-                TempAnnotation drawItemPlan = TempGroup.FirstOrDefault(t => t.GuidPlan.ToString() != "00000000-0000-0000-0000-000000000000");
+                TempAnnotation annotation = TempGroup.FirstOrDefault(t => t.GuidPlan == Guid.Empty);
+                TempAnnotation drawItemPlan = TempGroup.FirstOrDefault(t => t.GuidPlan != Guid.Empty);
                 //create group define
 
                 DrawItem defaultdrawitem = null;
@@ -381,7 +372,6 @@ namespace EasyPdfTakeoff.Data
                 templateGroup.NameGroup = TemplateGroupReader["GroupName"].ToString();
                 templateGroup.DescriptionGroup = TemplateGroupReader["GroupDescription"].ToString();
                 templateGroups.Add(templateGroup);
-                continue;
             }
             TemplateGroupReader.Close();
             return templateGroups;

@@ -22,7 +22,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using static EasyPdfTakeoff.Views.PDFView;
 using Point = System.Windows.Point;
 
 namespace EasyPdfTakeoff.Views
@@ -96,9 +95,8 @@ namespace EasyPdfTakeoff.Views
 
         public void ImportBlocks()
         {
-			string filePath = "Blocks.json";
             string blocksFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Blocks");
-            filePath = System.IO.Path.Combine(blocksFolder, "Blocks.json");
+            string filePath = System.IO.Path.Combine(blocksFolder, "Blocks.json");
 
 			if (!System.IO.Directory.Exists(blocksFolder))
             {
@@ -138,9 +136,8 @@ namespace EasyPdfTakeoff.Views
         public void ExportBlocks()
         {
             //Export blocks to the Blocks folder next to the application and update the block models source tag
-            string blocksPath = "Blocks.json";
             string blockImageFolder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Blocks");
-            blocksPath = System.IO.Path.Combine(blockImageFolder, "blocks.json");
+            string blocksPath = System.IO.Path.Combine(blockImageFolder, "blocks.json");
             foreach (BlockDisplay block in blockViewModel.BlockList)
             {
                 if (block.Location == "" || block.Location == null)

@@ -52,7 +52,7 @@ public partial class ScaleToolWindow : Window
         {
             double pageSize = (DataContext as ScaleToolViewModel).PageWidth;
             
-            int devicePixel = (int)((double)((pageSize / 72) * 150));
+            int devicePixel = (int)((pageSize / 72) * 150);
             
             double pageSizeInches = pageSize / 72;
             double val = 0;

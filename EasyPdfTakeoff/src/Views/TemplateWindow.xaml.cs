@@ -276,8 +276,8 @@ namespace EasyPdfTakeoff.Views
             {
                 if (toolboxViewModel.SelectedTemplateItem != null)
                 {
-                    toolboxViewModel.SelectedTemplateItem.TypeObject = ItemTypeComboBox.Text.ToString();
-                    ((TemplateItem)ItemListBox.SelectedItem).TypeObject = ItemTypeComboBox.Text.ToString();
+                    toolboxViewModel.SelectedTemplateItem.TypeObject = ItemTypeComboBox.Text;
+                    ((TemplateItem)ItemListBox.SelectedItem).TypeObject = ItemTypeComboBox.Text;
                 }
             }
 

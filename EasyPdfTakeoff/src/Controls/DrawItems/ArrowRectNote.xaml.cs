@@ -266,9 +266,7 @@ namespace EasyPdfTakeoff.Controls.DrawItems
 
         public override DrawItem Clone()
         {
-            var clone = new ArrowRectNote { NameDrawItem = NameDrawItem, ColorDrawItem = ColorDrawItem, Comment = Comment, Text = Text, TextSize = TextSize } as DrawItem;
-
-            return clone;
+            return new ArrowRectNote { NameDrawItem = NameDrawItem, ColorDrawItem = ColorDrawItem, Comment = Comment, Text = Text, TextSize = TextSize };
         }
 
         public override Geometry GetGeometry()
